@@ -1,0 +1,131 @@
+namespace Assets.Scripts.Dungeons
+{
+    /// <summary>
+    /// Values fall into explicit blocks. The implicit run covers None = 0 to EarMuffs = 86; later
+    /// blocks start at fixed numbers so that each can grow without renumbering the others.
+    /// </summary>
+    public enum Equips
+    {
+        None,
+        IronVest,
+        SteelArmor,
+        TitaniumArmor,
+        FireVest,
+        FlameArmor,
+        InfernoArmor,
+        WaterVest,
+        FloodArmor,
+        TsunamiArmor,
+        WoodenVest,
+        TreeArmor,
+        ForestArmor,
+        FeatherVest,
+        StormArmor,
+        HurricaneArmor,
+        IronSword,
+        SteelSword,
+        TitaniumSword,
+        FireSword,
+        FlameSword,
+        InfernoSword,
+        WaterSpear,
+        FloodSpear,
+        TsunamiSpear,
+        WoodAxe,
+        TreeAxe,
+        ForestAxe,
+        FeatherBow,
+        StormBow,
+        HurricaneBow,
+        IronRing,
+        SteelRing,
+        TitaniumRing,
+        FireGloves,
+        FlameGloves,
+        InfernoGloves,
+        WaterNecklace,
+        FloodNecklace,
+        TsunamiNecklace,
+        WoodBracelet,
+        TreeBracelet,
+        ForestBracelet,
+        FeatherRing,
+        StormRing,
+        HurricaneRing,
+        ForgingHammer,
+        ShapingHammer,
+        MagicHammer,
+        WalkingStick,
+        JourneyingStick,
+        MagicStick,
+        IronPot,
+        SteelPot,
+        MagicPot,
+        TrainingSword,
+        LeechingSword,
+        EgoSword,
+        HowlingKnives,
+        ThunderingKnives,
+        BurstingKnives,
+        AlchemistCape,
+        CelestialBow,
+        Gram,
+        MythrilArmor,
+        SunArmor,
+        OceanArmor,
+        JungleArmor,
+        SkyArmor,
+        MythrilShield,
+        SunSword,
+        OceanSpear,
+        JungleAxe,
+        SkyBow,
+        MythrilRing,
+        SunGloves,
+        OceanNecklace,
+        JungleBracelet,
+        SkyRing,
+        LegendaryHammer,
+        LegendaryStick,
+        LegendaryPot,
+        SoulSword,
+        ExplodingKnives,
+        ManaCape,
+        RobeOfEconomy,
+        EarMuffs,
+        /// <summary>
+        /// Restarts at 140: RunePatch 140, Haposti 141, WonderAxe 142, EnlightmentVest 143. Adding
+        /// more than six here would run into 150.
+        /// </summary>
+        RunePatch = 140,
+        Haposti,
+        WonderAxe,
+        EnlightmentVest,
+        /// <summary>
+        /// Fixed at 150 to 152. The gap to 200 leaves room for more entries.
+        /// </summary>
+        DemonicArmor = 150,
+        DemonicSword,
+        DemonicRing,
+        /// <summary>
+        /// Fixed at 200 to 202.
+        /// </summary>
+        DivineArmor = 200,
+        DivineBow,
+        DivineRing,
+        /// <summary>
+        /// Fixed at 300. This block runs CandyCane = 300 to GrowingLovePendant = 309, and new
+        /// entries append after 309.
+        /// </summary>
+        CandyCane = 300,
+        Spectrometers,
+        MasterGloves,
+        LearningCoat,
+        MagicEgg,
+        CreatorsVest,
+        GodlyHammer,
+        MerryMantle,
+        ShroudOfEnlightenment,
+        GrowingLovePendant
+    }
+}

@@ -1,0 +1,26 @@
+using Assets.Scripts.Gui;
+using Assets.Scripts.Data;
+using Assets.Scripts.GodPowers;
+using UnityEngine;
+
+namespace Assets.Scripts.PetVillage
+{
+    /// <summary>
+    /// Placeholder screen for the forge building; it only draws a title and a notice and keeps no
+    /// state.
+    /// </summary>
+    public class ForgeUi : GuiBase
+    {
+        public static ForgeUi Instance = new ForgeUi();
+
+        public void Init(GameState state)
+        {
+        }
+
+        public void Show(GUIStyle labelStyle, int left, int top)
+        {
+            GUI.Label(new Rect(Width(left), Height(top), Width(600), Height(60)), "Forge");
+            GUI.Label(new Rect(Width(left), Height(top + 50), Width(600), Height(60)), "Not implemented yet, please wait for a future update.");
+        }
+    }
+}
