@@ -1,9 +1,7 @@
 using Assets.Scripts.Data;
-using Assets.Scripts.Gui.Popups;
 using Assets.Scripts.Adv;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Helper;
-using Assets.Scripts.Achievements;
 
 namespace Assets.Scripts
 {

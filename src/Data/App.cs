@@ -1,12 +1,14 @@
+using System.IO;
+using Assets.Scripts.Helper;
 using UnityEngine;
 
 namespace Assets.Scripts.Data
 {
     /// <summary>
-    /// Holds the running game and the start settings. All layout is made for a 960 x 600 screen and
-    /// scaled per axis by WidthMulti and HeightMulti.
+    /// Holds the running game and the start settings, and saves and loads it. All layout is made
+    /// for a 960 x 600 screen and scaled per axis by WidthMulti and HeightMulti.
     /// </summary>
-    public static class App
+    public static partial class App
     {
         public static GameState State;
         public static Platform CurrentPlatform;
@@ -15,6 +17,11 @@ namespace Assets.Scripts.Data
         public static bool EnableOfflineCalc = true;
         public static bool SyncWithOnlineSave;
 
+        /// <summary>
+        /// The save: the serialized game on the first line, its fingerprint on the second.
+        /// </summary>
+        public static string SavePath => Path.Combine(Application.persistentDataPath, "save.txt");
+
         public static void UpdateResolutionInfo()
         {
             WidthMulti = Screen.width / 960f;
@@ -22,11 +29,54 @@ namespace Assets.Scripts.Data
         }
 
         /// <summary>
-        /// Starts a new game.
+        /// Asks the event server for the current event, then loads the save when asked to and
+        /// there is one, else starts a new game.
         /// </summary>
         public static void Init(bool loadSave)
         {
+            UpdateStats.LoadEvent();
+            if (loadSave && File.Exists(SavePath))
+            {
+                LoadGameState();
+            }
+            else
+            {
+                State = new GameState();
+            }
+        }
+
+        public static void SaveGameState()
+        {
+            State.LastSaveTime = UpdateStats.CurrentTimeMillis();
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllLines(SavePath, new[] { State.Serialize(), Vertifier.GenerateVertifierFromGameState(State) });
+        }
+
+        /// <summary>
+        /// Loads the save and checks it against its fingerprint; the part that no longer matches
+        /// is logged. The time since the save counts as offline time, and with offline progress
+        /// on the game is advanced by it.
+        /// </summary>
+        public static void LoadGameState()
+        {
+            string[] lines = File.ReadAllLines(SavePath);
             State = new GameState();
+            State.Deserialize(lines[0]);
+            Vertifier saved = Vertifier.FromString(lines[1]);
+            if (!saved.VertifyData(Vertifier.FromString(Vertifier.GenerateVertifierFromGameState(State))))
+            {
+                Log.Error("The save does not match its fingerprint.");
+            }
+
+            long offlineMs = UpdateStats.CurrentTimeMillis() - State.LastSaveTime;
+            if (offlineMs > 0)
+            {
+                State.Statistic.TimeOffline += offlineMs / 1000;
+                if (EnableOfflineCalc)
+                {
+                    State.UpdateDuration(offlineMs);
+                }
+            }
         }
 
         public static void OpenWebsite(string url)

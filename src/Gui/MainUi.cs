@@ -1,11 +1,13 @@
 using System;
 using Assets.Scripts.Data;
+using Assets.Scripts.Helper;
 using UnityEngine;
 
 namespace Assets.Scripts.Gui
 {
     /// <summary>
-    /// The game scene: advances the game every frame and draws the page menu and the open page.
+    /// The game scene: advances the game every frame; draws the page menu, the times played and
+    /// the open page, and the queued messages over it; saves when the game is closed.
     /// </summary>
     public class MainUi : MonoBehaviour
     {
@@ -23,9 +25,14 @@ namespace Assets.Scripts.Gui
             Instance = this;
         }
 
+        /// <summary>
+        /// Time played counts only while the game is open; offline progress does not add to it.
+        /// </summary>
         private void Update()
         {
-            App.State.UpdateDuration((long) Math.Round(Time.deltaTime * 1000));
+            long ms = (long) Math.Round(Time.deltaTime * 1000);
+            App.State.Statistic.TimePlayed += ms;
+            App.State.UpdateDuration(ms);
         }
 
         private void OnGUI()
@@ -48,11 +55,18 @@ namespace Assets.Scripts.Gui
 
                 left += 105;
             }
+
+            Statistic statistic = App.State.Statistic;
+            GUI.Label(new Rect(GuiBase.Width(5), GuiBase.Height(575), GuiBase.Width(950), GuiBase.Height(25)),
+                "Time played: " + statistic.TimePlayed.MsToGuiText(true) + "   Since rebirth: " +
+                statistic.TimePlayedSinceRebirth.MsToGuiText(true) + "   Offline: " + Conv.MsToGuiText(statistic.TimeOffline * 1000, true));
+
+            GuiBase.DrawMessages();
         }
 
         private void OnApplicationQuit()
         {
-            Log.Info("Game closed");
+            App.SaveGameState();
         }
     }
 }

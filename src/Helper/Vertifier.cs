@@ -200,7 +200,7 @@ namespace Assets.Scripts.Helper
 			// straight before Count with no comma in between.
 			foreach (Creation current2 in state.AllCreations)
 			{
-				if (current2.TypeEnum != CreationType.god)
+				if (current2.TypeEnum != Creation.CreationType.god)
 				{
 					sb.Append(current2.GodToDefeat.IsDefeated);
 					sb.Append(current2.Count).Append(",");

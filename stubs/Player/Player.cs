@@ -33,7 +33,8 @@ namespace Player
             Host.Out = output;
         }
 
-        public void Run(TextReader commands)
+        /// <summary>Runs the commands; the end of the input quits, as closing the window does, unless quitAtEnd is off.</summary>
+        public void Run(TextReader commands, bool quitAtEnd = true)
         {
             if (Scene < 0)
             {
@@ -46,7 +47,7 @@ namespace Player
                 Execute(line);
             }
 
-            if (!HasQuit)
+            if (!HasQuit && quitAtEnd)
             {
                 Execute("quit");
             }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Xunit;
 
@@ -8,10 +9,27 @@ namespace Game.Tests
     /// <summary>Starts the game the README's way, through the Player, and returns what it printed.</summary>
     public static class PlayerRun
     {
-        public static string Run(string commands)
+        /// <summary>Where the tests' saves go, unless a test sets its own.</summary>
+        public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
+
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void UseTestDataPath()
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA", DataPath);
+        }
+
+        /// <summary>Runs the commands, then lets the test drive the same Player before it quits.</summary>
+        public static string Run(string commands, Action<Player.Player> then = null)
         {
             StringWriter output = new StringWriter();
-            new Player.Player(output).Run(new StringReader(commands));
+            Player.Player player = new Player.Player(output);
+            player.Run(new StringReader(commands), then == null);
+            if (then != null)
+            {
+                then(player);
+                player.Execute("quit");
+            }
+
             return output.ToString();
         }
     }

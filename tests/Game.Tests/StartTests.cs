@@ -1,5 +1,4 @@
 using Assets.Scripts.Data;
-using UnityEngine.Hosting;
 using Xunit;
 
 namespace Game.Tests
@@ -48,7 +47,8 @@ namespace Game.Tests
 
             Assert.NotNull(App.State);
             Assert.Contains("scene 1 loaded: Assets.Scripts.Gui.MainUi", output);
-            Assert.EndsWith("> quit\nGame closed\n", output.Replace("\r", ""));
+            Assert.EndsWith("> quit\n", output.Replace("\r", ""));
+            Assert.True(System.IO.File.Exists(App.SavePath));
         }
     }
 }
