@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Assets.Scripts.Data;
 using Assets.Scripts.Gui;
-using Assets.Scripts.Res;
 using UnityEngine;
 
 namespace Assets.Scripts.Adv {

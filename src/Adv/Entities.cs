@@ -4,7 +4,6 @@ using System.Text;
 using Assets.Scripts.Data;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Helper;
-using Assets.Scripts.Res;
 using UnityEngine;
 
 namespace Assets.Scripts.Adv {

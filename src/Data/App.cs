@@ -1,4 +1,5 @@
 using System.IO;
+using Assets.Scripts.Dungeons;
 using Assets.Scripts.Helper;
 using UnityEngine;
 
@@ -16,6 +17,11 @@ namespace Assets.Scripts.Data
         public static float HeightMulti = 1;
         public static bool EnableOfflineCalc = true;
         public static bool SyncWithOnlineSave;
+
+        public static CDouble PetFreeExpMulti = 1;
+        public static CDouble PatreonDungeonExpMulti = 1;
+        public static CDouble CraftingSpeedMulti = 1;
+        public static CDouble BaalPowerMulti = 1;
 
         /// <summary>
         /// The save: the serialized game on the first line, its fingerprint on the second.
@@ -35,6 +41,7 @@ namespace Assets.Scripts.Data
         public static void Init(bool loadSave)
         {
             UpdateStats.LoadEvent();
+            LoadTables();
             if (loadSave && File.Exists(SavePath))
             {
                 LoadGameState();
@@ -42,7 +49,30 @@ namespace Assets.Scripts.Data
             else
             {
                 State = new GameState();
+                State.Init();
             }
+        }
+
+        private static bool tablesLoaded;
+
+        /// <summary>
+        /// Loads the game's tables once, items first: monsters carry item loot, and dungeons carry
+        /// monsters and events.
+        /// </summary>
+        private static void LoadTables()
+        {
+            if (tablesLoaded)
+            {
+                return;
+            }
+
+            Item.InitAllItems();
+            PetEquip.InitBaseEquip();
+            DungeonMonster.InitAllMonsters();
+            DungeonEvent.InitAllEvents();
+            Dungeon.InitDungeons();
+            Dungeon.InitChallengeDungeons();
+            tablesLoaded = true;
         }
 
         public static void SaveGameState()
@@ -62,6 +92,7 @@ namespace Assets.Scripts.Data
             string[] lines = File.ReadAllLines(SavePath);
             State = new GameState();
             State.Deserialize(lines[0]);
+            State.Init();
             Vertifier saved = Vertifier.FromString(lines[1]);
             if (!saved.VertifyData(Vertifier.FromString(Vertifier.GenerateVertifierFromGameState(State))))
             {
@@ -77,6 +108,15 @@ namespace Assets.Scripts.Data
                     State.UpdateDuration(offlineMs);
                 }
             }
+        }
+
+        /// <summary>
+        /// Starts a new rebirth: the time since rebirth starts again and the rebirth is counted.
+        /// </summary>
+        public static void Rebirth(bool isChallenge)
+        {
+            State.Statistic.TotalRebirths++;
+            State.Statistic.TimePlayedSinceRebirth = 0;
         }
 
         public static void OpenWebsite(string url)

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Assets.Scripts.Gui.MainUi;
 using Assets.Scripts.Helper;
 
 namespace Assets.Scripts.Data

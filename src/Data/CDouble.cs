@@ -47,6 +47,11 @@ namespace Assets.Scripts.Data
         public static implicit operator CDouble(long value) => new CDouble((double) value);
         public static implicit operator CDouble(double value) => new CDouble(value);
 
+        /// <summary>
+        /// Drops the fraction, like a cast of a double.
+        /// </summary>
+        public static explicit operator int(CDouble value) => ClampToInt(Math.Truncate(value.value));
+
         public static CDouble operator +(CDouble a, CDouble b) => new CDouble(a.value + b.value);
         public static CDouble operator -(CDouble a, CDouble b) => new CDouble(a.value - b.value);
         public static CDouble operator *(CDouble a, CDouble b) => new CDouble(a.value * b.value);
@@ -133,7 +138,7 @@ namespace Assets.Scripts.Data
         public string ThreeDezi => ToGuiText(true, 3);
         public string CommaFormatted => Math.Round(value).ToString("#,##0", CultureInfo.InvariantCulture);
 
-        public string MsToGuiText(bool inWords = false) => Conv.MsToGuiText(ToLong(), inWords);
+        public string MsToGuiText(bool includeMs = false) => Conv.MsToGuiText(ToLong(), includeMs);
 
         /// <summary>
         /// Values below a million are shown whole with separators and up to the given decimals

@@ -1,47 +1,13 @@
-using Assets.Scripts.Data.Achievements;
-using Assets.Scripts.Data.Farm;
-using Assets.Scripts.Data.Planets;
-using Assets.Scripts.Data.Premium;
-using Assets.Scripts.Data.Statistics;
-using Assets.Scripts.Data.Universes;
-using Assets.Scripts.Data.Versioning.Legacy;
-using Assets.Scripts.Data.Versioning.V1;
 using Assets.Scripts.Gui;
-using Assets.Scripts.Gui.Popups;
-using Assets.Scripts.Gui.Tabs.ChallengeAndNotification;
-using Assets.Scripts.Gui.Tabs.ChallengeAndNotification.ChallengeSubTabs;
-using Assets.Scripts.Gui.Tabs.HomePlanet;
-using Assets.Scripts.Gui.Tooltips;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Data.Achievements.ComplexAchievement;
-using Assets.Scripts.Events.ChallengeRebirth;
-using Assets.Scripts.Utils.Extensions;
-using Assets.Scripts.Gui.Popups.EventEffects;
-using Assets.Scripts.Data.Artifacts;
-using Assets.Scripts.Data.Artifacts.Instances;
-using Assets.Scripts.Data.Challenges;
-using Assets.Scripts.Data.Miniquests;
-using Assets.Scripts.Data.Multiverses;
-using Assets.Scripts.Data.Statistics.Extensions;
-using Assets.Scripts.Data.Tooltips;
-using Assets.Scripts.Data.Tooltips.Generators;
-using Assets.Scripts.Data.Versioning.V1.Mappings;
-using Assets.Scripts.Data.Versioning.V1.Mappings.Statistic;
-using Assets.Scripts.Events;
 using Assets.Scripts.Helper;
-using Assets.Scripts.Persistence;
-using Assets.Scripts.Utils.Eventsystem;
-using Assets.Scripts.Utils.Logic;
-using Assets.Scripts.Utils.Logic.Utils;
 using UnityEngine;
 using Check = Assets.Scripts.Helper.Check;
-using MessagePack;
 
 namespace Assets.Scripts.Data
 {
-    using  Multiverses;
 public partial class Challenge
 {
     #region HardMode
@@ -674,7 +640,7 @@ public partial class Challenge
 
         // Once four UBV4 completions exist, a fifth run is suggested only if the fastest V4 defeat
         // took under 64800000 ms, that is 18 hours.
-        if (Math.Abs(stats.UBV4ChallengesFinished - 4) < double.Epsilon && state.Statistic.FastestITRTGV4Defeat < 64800000)
+        if (Math.Abs((stats.UBV4ChallengesFinished - 4).Double) < double.Epsilon && state.Statistic.FastestITRTGV4Defeat < 64800000)
         {
             list.Add(new Challenge(ChallengeType.UBV4C, state));
         }

@@ -13,6 +13,35 @@ namespace Assets.Scripts.Data
         public CDouble TotalClonesCreated = 0;
         public CDouble TotalClonesKilled = 0;
 
+        /// <summary>
+        /// The shadow clones there are now, at most MaxShadowClones; MaxShadowClones can rise to
+        /// AbsoluteMaximum.
+        /// </summary>
+        public CDouble Count = 0;
+        public CDouble AbsoluteMaximum = 0;
+
+        /// <summary>
+        /// How many of the shadow clones are busy (e.g. in RTI or fighting UBV4s).
+        /// </summary>
+        public CDouble UsedShadowClones = 0;
+
+        public void UseShadowClones(CDouble count)
+        {
+            UsedShadowClones += count;
+        }
+
+        /// <summary>
+        /// Frees used shadow clones; never below 0.
+        /// </summary>
+        public void RemoveUsedShadowClones(CDouble count)
+        {
+            UsedShadowClones -= count;
+            if (UsedShadowClones < 0)
+            {
+                UsedShadowClones = 0;
+            }
+        }
+
         public string Serialize()
         {
             var sb = new StringBuilder();
@@ -20,6 +49,9 @@ namespace Assets.Scripts.Data
             sb.AppendValue("b", MaxShadowClonesRebirth.Serialize());
             sb.AppendValue("c", TotalClonesCreated.Serialize());
             sb.AppendValue("d", TotalClonesKilled.Serialize());
+            sb.AppendValue("e", Count.Serialize());
+            sb.AppendValue("f", AbsoluteMaximum.Serialize());
+            sb.AppendValue("g", UsedShadowClones.Serialize());
             return sb.ToString().ToBase64("Clones");
         }
 
@@ -30,6 +62,9 @@ namespace Assets.Scripts.Data
             MaxShadowClonesRebirth = parts.getCDoubleFromParts("b");
             TotalClonesCreated = parts.getCDoubleFromParts("c");
             TotalClonesKilled = parts.getCDoubleFromParts("d");
+            Count = parts.getCDoubleFromParts("e");
+            AbsoluteMaximum = parts.getCDoubleFromParts("f");
+            UsedShadowClones = parts.getCDoubleFromParts("g");
         }
     }
 }

@@ -23,6 +23,57 @@ namespace Assets.Scripts.Data
         public CDouble MonumentMultiPhysical = 1;
         public CDouble GodMultiFromRebirth = 1;
 
+        /// <summary>
+        /// The stat multipliers from lucky draws and ad points; they last until the rebirth.
+        /// </summary>
+        public CDouble DrawMultiBattle = 1;
+        public CDouble DrawMultiCreating = 1;
+        public CDouble DrawMultiMystic = 1;
+        public CDouble DrawMultiPhysical = 1;
+
+        /// <summary>
+        /// The stat multipliers from the pets, set by UpdatePetMultis.
+        /// </summary>
+        public CDouble PetMultiBattle = 1;
+        public CDouble PetMultiCreation = 1;
+        public CDouble PetMultiMystic = 1;
+        public CDouble PetMultiPhysical = 1;
+
+        /// <summary>
+        /// Sets the pet multipliers from the total growth of the unlocked pets: each point of
+        /// growth adds 1% to creating, and to physical, mystic and battle times the strategy room
+        /// share and the dojo boost of that stat. withoutPets (a run without pets) sets all four
+        /// to 1.
+        /// </summary>
+        public void UpdatePetMultis(GameState state, bool withoutPets)
+        {
+            PetMultiBattle = 1;
+            PetMultiCreation = 1;
+            PetMultiMystic = 1;
+            PetMultiPhysical = 1;
+            if (withoutPets)
+            {
+                return;
+            }
+
+            CDouble growth = 0;
+            foreach (var pet in state.Ext.AllPets)
+            {
+                if (pet.IsUnlocked)
+                {
+                    growth += pet.GetTotalGrowth(state);
+                }
+            }
+
+            CDouble percent = growth / 100;
+            var room = state.Village.StrategyRoom;
+            var dojo = state.Village.Dojo;
+            PetMultiPhysical = 1 + percent * room.PetPhysicalMulti * dojo.PhysicalMulti;
+            PetMultiMystic = 1 + percent * room.PetMysticMulti * dojo.MysticMulti;
+            PetMultiBattle = 1 + percent * room.PetBattleMulti * dojo.BattleMulti;
+            PetMultiCreation = 1 + percent;
+        }
+
         public string Serialize()
         {
             var sb = new StringBuilder();
@@ -39,6 +90,10 @@ namespace Assets.Scripts.Data
             sb.AppendValue("k", MonumentMultiMystic.Serialize());
             sb.AppendValue("l", MonumentMultiPhysical.Serialize());
             sb.AppendValue("m", GodMultiFromRebirth.Serialize());
+            sb.AppendValue("n", DrawMultiBattle.Serialize());
+            sb.AppendValue("o", DrawMultiCreating.Serialize());
+            sb.AppendValue("p", DrawMultiMystic.Serialize());
+            sb.AppendValue("q", DrawMultiPhysical.Serialize());
             return sb.ToString().ToBase64("Multiplier");
         }
 
@@ -58,6 +113,10 @@ namespace Assets.Scripts.Data
             MonumentMultiMystic = parts.getCDoubleFromParts("k");
             MonumentMultiPhysical = parts.getCDoubleFromParts("l");
             GodMultiFromRebirth = parts.getCDoubleFromParts("m");
+            DrawMultiBattle = parts.getCDoubleFromParts("n");
+            DrawMultiCreating = parts.getCDoubleFromParts("o");
+            DrawMultiMystic = parts.getCDoubleFromParts("p");
+            DrawMultiPhysical = parts.getCDoubleFromParts("q");
         }
     }
 }

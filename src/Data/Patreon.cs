@@ -1,4 +1,3 @@
-using Assets.Scripts.Static;
 using UnityEngine;
 
 namespace Assets.Scripts.Data

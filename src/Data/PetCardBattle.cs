@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Gui;
-using Assets.Scripts.Gui.popups;
-using Orcinus;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -150,6 +150,12 @@ namespace Assets.Scripts.Data
         Herakles = 901,
         Fool = 902,
         /// <summary>
+        /// Evolved with the canon items of GameState.Equip (PetDungeonUi.14.cs); no part of this
+        /// project unlocks them.
+        /// </summary>
+        Chili = 903,
+        ChristmasPudding = 904,
+        /// <summary>
         /// None is 999, not 0, so a default PetType field reads as Mouse rather than None.
         /// </summary>
         None = 999

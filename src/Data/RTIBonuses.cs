@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Helper;
-using Assets.Scripts.UserInterface;
 using UnityEngine;
 
 namespace Assets.Scripts.Data

@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Helper;
-using Assets.Scripts.UserInterface;
 
 namespace Assets.Scripts.Data
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using Assets.Scripts.Gui;
 using Assets.Scripts.Helper;
-using Gui;
 using UnityEngine;
 
 namespace Assets.Scripts.Data

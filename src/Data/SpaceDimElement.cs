@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using Assets.Scripts.Gui;
 using Assets.Scripts.Helper;
-using Gui;
 
 namespace Assets.Scripts.Data
 {

@@ -657,7 +657,7 @@ namespace Assets.Scripts.Dungeons
 
 						boss.Name = "Chromatic Dragon";
 						boss.Stats = new DungeonStats();
-						boss.Type = Monsters.ChromaticDragon;
+						boss.Type = Dungeons.Monsters.ChromaticDragon;
 						boss.Stats.Name = Name;
 						boss.Stats.PossibleAttacks = new List<Attacks>() { Attacks.Pierce, Attacks.Slash };
 						boss.Stats.Experience = 18000;
@@ -767,7 +767,7 @@ namespace Assets.Scripts.Dungeons
 						boss = new DungeonMonster();
 						boss.Name = "Lucifer";
 						boss.Stats = new DungeonStats();
-						boss.Type = Monsters.Lucifer;
+						boss.Type = Dungeons.Monsters.Lucifer;
 						boss.Stats.Name = Name;
 						boss.Stats.PossibleAttacks = new List<Attacks>() { Attacks.FelFire, Attacks.FelFire, Attacks.FelFire, Attacks.DrainLife, Attacks.DrainLife };
 						boss.Stats.Experience = 12000;
@@ -794,7 +794,7 @@ namespace Assets.Scripts.Dungeons
 						boss.Stats = new DungeonStats();
 						boss.Name = "Sandalaphon";
 						boss.Stats.Name = Name;
-						boss.Type = Monsters.Sandalphon;
+						boss.Type = Dungeons.Monsters.Sandalphon;
 						boss.Stats.PossibleAttacks = new List<Attacks>() { Attacks.HolyLight };
 						boss.Stats.Experience = 12000;
 						boss.Stats.Element = Elements.Earth;
@@ -821,7 +821,7 @@ namespace Assets.Scripts.Dungeons
 						boss.Name = "Sluggernaught";
 						boss.Stats = new DungeonStats();
 						boss.Stats.Name = Name;
-						boss.Type = Monsters.Sluggernaut;
+						boss.Type = Dungeons.Monsters.Sluggernaut;
 						boss.Stats.PossibleAttacks = new List<Attacks>() { Attacks.ToxicRadulaHarpoon };
 						boss.Stats.Ability = SpecialAbility.DefBreakImmune;
 						boss.Stats.Experience = 20000;
@@ -847,7 +847,7 @@ namespace Assets.Scripts.Dungeons
 						boss.Stats = new DungeonStats();
 						boss.Name = "Dimension Hopper";
 						boss.Stats.Name = Name;
-						boss.Type = Monsters.DimensionHopper;
+						boss.Type = Dungeons.Monsters.DimensionHopper;
 						boss.Stats.PossibleAttacks = new List<Attacks>() { Attacks.None };
 						boss.Stats.Experience = 12000;
 						boss.Stats.Element = Elements.Earth;
@@ -875,7 +875,7 @@ namespace Assets.Scripts.Dungeons
 						boss.Name = "Demon King";
 						boss.Stats = new DungeonStats();
 						boss.Stats.Name = Name;
-						boss.Type = Monsters.DemonKing;
+						boss.Type = Dungeons.Monsters.DemonKing;
 						boss.Stats.PossibleAttacks = new List<Attacks>() { Attacks.MultiTargetMagic, Attacks.Slash, Attacks.Pierce };
 						boss.Stats.Ability = SpecialAbility.DefBreakImmune;
 						boss.Stats.Experience = 20000;
@@ -949,7 +949,7 @@ namespace Assets.Scripts.Dungeons
 						boss.Name = "Goat King";
 						boss.Stats = new DungeonStats();
 						boss.Stats.Name = Name;
-						boss.Type = Monsters.GoatKing;
+						boss.Type = Dungeons.Monsters.GoatKing;
 						boss.Stats.PossibleAttacks = new List<Attacks>() { Attacks.MultiTargetMagic };
 						boss.Stats.Ability = SpecialAbility.DefBreakImmune;
 						boss.Stats.Experience = 20000;
@@ -1076,7 +1076,7 @@ namespace Assets.Scripts.Dungeons
 						// not the fixed 200000.
 						if (!App.State.Statistic.EvolvedBalrogDefeated)
 						{
-							bossHP = App.State.Statistic.EvoBalrogHP;
+							bossHP = App.State.Statistic.EvoBalrogHP.Double;
 						}
 
 						boss.Stats.Experience = 12000;
@@ -1122,7 +1122,7 @@ namespace Assets.Scripts.Dungeons
 								// Each assignment replaces the list, so only Slash remains.
 								boss.Stats.PossibleAttacks = new List<Attacks>() { Attacks.Pierce };
 								boss.Stats.PossibleAttacks = new List<Attacks>() { Attacks.Slash };
-								boss.Type = Monsters.Creator;
+								boss.Type = Dungeons.Monsters.Creator;
 								
 								SpecialBossInfo = "You encountered evolved Creator!";
 
@@ -1156,7 +1156,7 @@ namespace Assets.Scripts.Dungeons
 									// Every normal boss entry is generated, but only the ones
 									// whose generated type is CorruptFairyQueen are kept.
 									var corruptFairyQueenMonster = DungeonMonster.GenerateMonster(monster.Element.Type, true, CurrentDungeon.Depth, GetDifficulty(CurrentDungeon.Depth));
-									if (corruptFairyQueenMonster.Type == Monsters.CorruptFairyQueen)
+									if (corruptFairyQueenMonster.Type == Dungeons.Monsters.CorruptFairyQueen)
 									{
 										corruptFairyQueenMonster.SetStatsDescription(1);
 										monsters.Add(corruptFairyQueenMonster);

@@ -1,20 +1,12 @@
 using Assets.Scripts.Data;
 using Assets.Scripts.Helper;
-using Assets.Scripts.Manager;
-using SimpleJSON;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Assets.Scripts.Dungeons
 {
-    public class Dungeon : Serializer
+    public partial class Dungeon : Serializer
     {
-        public Elements Element;
-        public string Name;
-        public string Description;
-
-        public DungeonTypes Type;
-
         public static List<DungeonMonster> GetTowerMonsters(int floor, DungeonTypes type, List<ElementWithChance<DungeonMonster>> baseMonsters)
         {
             var monsters = new List<DungeonMonster>();

@@ -5,7 +5,7 @@ using System.Text;
 
 namespace Assets.Scripts.Dungeons
 {
-    public class Dungeon : Serializer
+    public partial class Dungeon : Serializer
     {
         public CDouble CurrentDuration = 0;
         public CDouble TotalDuration = 1;

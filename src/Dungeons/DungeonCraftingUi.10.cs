@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Data;
-using Assets.Scripts.Events;
 using Assets.Scripts.Gui;
 using Assets.Scripts.Helper;
 using UnityEngine;

@@ -3,8 +3,6 @@ using System.Linq;
 using Assets.Scripts.Data;
 using Assets.Scripts.Gui;
 using Assets.Scripts.Helper;
-using Assets.Scripts.Platform;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
 namespace Assets.Scripts.Dungeons

@@ -10,7 +10,7 @@ using Conv = Assets.Scripts.Helper.Conv;
 
 namespace Assets.Scripts.Dungeons
 {
-    public class DungeonCraftingUi : GuiBase
+    public partial class DungeonCraftingUi : GuiBase
     {
         public void ShowArea(int marginLeft, GUIStyle labelStyle)
         {
@@ -389,7 +389,7 @@ namespace Assets.Scripts.Dungeons
                         status = "is in a dungeon";
                     }
 
-                    if (pet.VillageSlot != VillageSlot.None)
+                    if (pet.VillageSlot != PetVillageSlot.None)
                     {
                         status = "is " + pet.VillageSlot;
                     }
@@ -796,7 +796,7 @@ namespace Assets.Scripts.Dungeons
                         status = "is in a dungeon";
                     }
 
-                    if (pet.VillageSlot != VillageSlot.None)
+                    if (pet.VillageSlot != PetVillageSlot.None)
                     {
                         status = "is " + pet.VillageSlot;
                     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Data;
 using Assets.Scripts.Gui;
-using Assets.Scripts.Gui.Windows;
 using Assets.Scripts.Helper;
 using UnityEngine;
 namespace Assets.Scripts.Dungeons
@@ -58,7 +57,7 @@ namespace Assets.Scripts.Dungeons
             var text = "Auto";
             // When an item rather than equip is crafted, the same field becomes a stop count with
             // no upper cap; 0 means run until materials are out.
-            if (crafting.CurrentItemCrafting != Items.Unknown)
+            if (crafting.CurrentItemCrafting != Items.None)
             {
                 text = "Stop";
                 max = Int32.MaxValue;
@@ -142,13 +141,13 @@ namespace Assets.Scripts.Dungeons
                 EquipToShow = App.State.Ext.PetEquips.OrderBy(x => x.Name + x.Quality + x.UpgradeLevel.ToInt()).ToList();
                 foreach (var crafting in App.State.Ext.CraftingsInWork)
                 {
-                    if (crafting.CurrentEquipCrafting != Equips.Unknown)
+                    if (crafting.CurrentEquipCrafting != Equips.None)
                     {
                         crafting.Equip.IsInCrafting = true;
                         // An equip still in crafting may have no type yet; its name comes from the
                         // crafting enum and its element is guessed from words in that name. A name
                         // with none of the words keeps its current element.
-                        if (crafting.Equip.Type == Equips.Unknown)
+                        if (crafting.Equip.Type == Equips.None)
                         {
                             crafting.Equip.Name = Conv.SpaceBeforeUppercase(crafting.CurrentEquipCrafting.ToString(),false);
                             if (crafting.Equip.Name.Contains("Fire") || crafting.Equip.Name.Contains("Flame") ||
@@ -186,7 +185,7 @@ namespace Assets.Scripts.Dungeons
                 includePreview = true;
                 foreach (var crafting in App.State.Ext.CraftingsInWork)
                 {
-                    if (crafting.CurrentEquipCrafting != Equips.Unknown)
+                    if (crafting.CurrentEquipCrafting != Equips.None)
                     {
                         EquipsInCrafting++;
                     }

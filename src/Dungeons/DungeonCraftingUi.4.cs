@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.App;
-using Assets.Scripts.Data.Challenges;
-using Assets.Scripts.Dungeons.Equip;
 using Assets.Scripts.Gui;
-using Assets.Scripts.Gui.Quests;
 using UnityEngine;
-using Directory = Assets.Scripts.Data.Directory;
 
 namespace Assets.Scripts.Dungeons
 {
@@ -457,7 +452,7 @@ namespace Assets.Scripts.Dungeons
                             // This is a preview copy with the quality raised by one. SSS items are
                             // already kept out of this view, so Quality + 1 is not taken from the
                             // top quality here.
-                            EquipAfterImprove = new Equip.PetEquip
+                            EquipAfterImprove = new PetEquip
                             {
                                 Type = equip.Type,
                                 UpgradeLevel = equip.UpgradeLevel,
@@ -498,7 +493,7 @@ namespace Assets.Scripts.Dungeons
                             CurrentCrafting = new Crafting {Crafter = Blacksmith.TypeEnum, Equip = equip, Count = 1, UpgradeType = EquipUpgrades.Upgrade};
                             CurrentCrafting.Init(App.State);
                             EquipToModify = equip;
-                            EquipAfterImprove = new Equip.PetEquip
+                            EquipAfterImprove = new PetEquip
                             {
                                 Type = equip.Type,
                                 UpgradeLevel = equip.UpgradeLevel + 1,
@@ -531,7 +526,7 @@ namespace Assets.Scripts.Dungeons
                             CurrentCrafting = new Crafting {Crafter = Alchemist.TypeEnum, Equip = equip, Count = 1, UpgradeType = EquipUpgrades.Enhance};
                             CurrentCrafting.Init(App.State);
                             EquipToModify = equip;
-                            EquipAfterImprove = new Equip.PetEquip
+                            EquipAfterImprove = new PetEquip
                             {
                                 Type = equip.Type,
                                 UpgradeLevel = equip.UpgradeLevel,
@@ -560,7 +555,7 @@ namespace Assets.Scripts.Dungeons
                                 // The preview leaves out GemElement and GemLevel, so it shows the
                                 // item with no gem until a new one is picked. SelectedGem is
                                 // cleared to match.
-                                EquipAfterImprove = new Equip.PetEquip
+                                EquipAfterImprove = new PetEquip
                                 {
                                     Type = equip.Type,
                                     UpgradeLevel = equip.UpgradeLevel,
@@ -686,7 +681,7 @@ namespace Assets.Scripts.Dungeons
                                 DetailsView = true;
                                 CurrentCrafting = new Crafting {Crafter = Blacksmith.TypeEnum, CurrentEquipCrafting = equip.Type, Count = 1};
                                 CurrentCrafting.Init(App.State);
-                                EquipToCreate = new Equip.PetEquip
+                                EquipToCreate = new PetEquip
                                 {
                                     Type = equip.Type
                                 };

@@ -101,20 +101,20 @@ namespace Assets.Scripts.Dungeons {
                     // The Final status hides the whole chain.
                     if (UndineItem.Status != SpecialStatus.UndineFinal) {
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.WaterSoul));
-                        if (UndineItem.Status >= SpecialStatus.UndinePureWater) {
+                        if (UndineItem.Status >= SpecialStatus.UndineV1) {
                             PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.PurifiedWater));
                             PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.ImprovedWaterSoul));
                         }
 
-                        if (UndineItem.Status >= SpecialStatus.UndineSoullessSoul) {
+                        if (UndineItem.Status >= SpecialStatus.UndineV2) {
                             PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.SoullessSoul));
                         }
 
-                        if (UndineItem.Status >= SpecialStatus.UndineSoulOfUndine) {
+                        if (UndineItem.Status >= SpecialStatus.UndineV3) {
                             PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.SoulOfUndine));
                         }
 
-                        if (UndineItem.Status >= SpecialStatus.UndineMsOu) {
+                        if (UndineItem.Status >= SpecialStatus.UndineV4) {
                             PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.MagicSoulOfUndine));
                         }
                     }
@@ -122,56 +122,56 @@ namespace Assets.Scripts.Dungeons {
 
                 var GnomeItem = App.State.Ext.AllPets.FirstOrDefault(x => x.TypeEnum == PetType.Gnome);
                 if (GnomeItem.IsUnlocked && GnomeItem.Status != SpecialStatus.GnomeFinal) {
-                    if (GnomeItem.Status >= SpecialStatus.GnomeMagicSoil) {
+                    if (GnomeItem.Status >= SpecialStatus.GnomeV1) {
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.MagicSoil));
                     }
 
-                    if (GnomeItem.Status >= SpecialStatus.GnomeSoulOfGnome) {
+                    if (GnomeItem.Status >= SpecialStatus.GnomeV2) {
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.SoulOfGnome));
                     }
 
-                    if (GnomeItem.Status >= SpecialStatus.GnomeMsOg) {
+                    if (GnomeItem.Status >= SpecialStatus.GnomeV3) {
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.MagicSoulOfGnome));
                     }
                 }
 
                 var SylphItem = App.State.Ext.AllPets.FirstOrDefault(x => x.TypeEnum == PetType.Sylph);
                 if (SylphItem.IsUnlocked && SylphItem.Status != SpecialStatus.SylphFinal) {
-                    if (SylphItem.Status >= SpecialStatus.SylphSecrets) {
+                    if (SylphItem.Status >= SpecialStatus.SylphV0) {
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.SecretsOfTheWind));
                     }
 
-                    if (SylphItem.Status >= SpecialStatus.SylphMysteries) {
+                    if (SylphItem.Status >= SpecialStatus.SylphV1) {
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.MysteriesOfTheWind));
                     }
 
-                    if (SylphItem.Status >= SpecialStatus.SylphSoulOfSylph) {
+                    if (SylphItem.Status >= SpecialStatus.SylphV2) {
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.SoulOfSylph));
                     }
 
-                    if (SylphItem.Status >= SpecialStatus.SylphMsOs) {
+                    if (SylphItem.Status >= SpecialStatus.SylphV3) {
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.MagicSoulOfSylph));
                     }
                 }
 
                 var SalamanderItem = App.State.Ext.AllPets.FirstOrDefault(x => x.TypeEnum == PetType.Salamander);
                 if (SalamanderItem.IsUnlocked && SalamanderItem.Status != SpecialStatus.SalamanderFinal) {
-                    if (SalamanderItem.Status >= SpecialStatus.SalamanderBones) {
+                    if (SalamanderItem.Status >= SpecialStatus.SalamanderV0) {
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.ProstheticTail));
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.IgneousBones));
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.PliableMagma));
                     }
 
-                    if (SalamanderItem.Status >= SpecialStatus.SalamanderFlame) {
+                    if (SalamanderItem.Status >= SpecialStatus.SalamanderV1) {
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.SalamanderSkin));
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.LivingFlame));
                     }
 
-                    if (SalamanderItem.Status >= SpecialStatus.SalamanderMsoF) {
+                    if (SalamanderItem.Status >= SpecialStatus.SalamanderV2) {
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.SalamanderSoul));
                     }
 
-                    if (SalamanderItem.Status >= SpecialStatus.SalamanderMsoS) {
+                    if (SalamanderItem.Status >= SpecialStatus.SalamanderV3) {
                         PossibleItems.Add(Item.AllItems.FirstOrDefault(x => x.Type == Items.MagicSoulOfSalamander));
                     }
                 }

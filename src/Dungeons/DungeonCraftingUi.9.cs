@@ -2,7 +2,6 @@
 using System;
 using System.Linq;
 using Assets.Scripts.Data;
-using Assets.Scripts.Game;
 using Assets.Scripts.Gui;
 using Assets.Scripts.Helper;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Data;
-using Assets.Scripts.GUI;
 using Assets.Scripts.Helper;
 using System;
 using System.Collections.Generic;
@@ -98,14 +97,14 @@ namespace Assets.Scripts.Dungeons
             if (!holyRune)
             {
                 //Is the pet missing?
-                if (ClassNeeded != PetClasses.NoClass && ClassNeededCount > 0)
+                if (ClassNeeded != PetClasses.None && ClassNeededCount > 0)
                 {
                     CDouble countClassNeeded = 0;
                     foreach (Pet pet in party.Pets)
                     {
                         // A pet with the AllClasses evolution bonus counts toward any required
                         // class, but only if it has a class at all.
-                        if (pet.Dungeon.Class.Type == ClassNeeded || (pet.Dungeon.Class.Type != PetClasses.NoClass && pet.Dungeon.Class.EvoBoni == EvoBonus.AllClasses))
+                        if (pet.Dungeon.Class.Type == ClassNeeded || (pet.Dungeon.Class.Type != PetClasses.None && pet.Dungeon.Class.EvoBoni == EvoBonus.AllClasses))
                         {
                             countClassNeeded++;
                         }
@@ -158,7 +157,7 @@ namespace Assets.Scripts.Dungeons
                     }
                 }
                 //is the item missing
-                if (success1 && success2 && ItemNeeded != Items.NoItem)
+                if (success1 && success2 && ItemNeeded != Items.None)
                 {
                     Item firstItem = party.ItemsToUse.FirstOrDefault(x => x.Type == ItemNeeded);
                     //special food exception
@@ -1051,7 +1050,7 @@ namespace Assets.Scripts.Dungeons
                     requireElem = "\n- " + ElementNeededCount.GuiText + " * " + ElementNeeded.ToString() + " elemental pet";
                 }
                 string requireItem = "";
-                if (ItemNeeded != Items.NoItem)
+                if (ItemNeeded != Items.None)
                 {
                     requireItem = "\n- " + Conv.SpaceBeforeUppercase(ItemNeeded.ToString(), false);
                 }

@@ -5,9 +5,6 @@ using Assets.Scripts;
 using Assets.Scripts.Data;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Helper;
-using Assets.Scripts.MainManagers;
-using Assets.Scripts.UI.Elements;
-using Assets.Scripts.UI.Elements.Buttons;
 using UnityEngine;
 
 namespace Assets.Scripts.Dungeons

@@ -1,20 +1,5 @@
 using Assets.Scripts.Data;
-using Assets.Scripts.Game.Actions;
 using Assets.Scripts.Helper;
-using Assets.Scripts.Localization;
-using Assets.Scripts.Menu;
-using Assets.Scripts.Menu.Map;
-using Assets.Scripts.Menu.Ships;
-using Assets.Scripts.Menu.Town;
-using Assets.Scripts.Menu.Town.Buildings;
-using Assets.Scripts.Menu.Town.Pets;
-using Assets.Scripts.Menu.Town.Pets.Perks;
-using Assets.Scripts.Menu.Town.Pets.Weapons;
-using Assets.Scripts.Menu.Town.Tinker;
-using Assets.Scripts.Menu.Town.Tinker.Badges;
-using Assets.Scripts.Menu.Town.Tinker.ShellUpgrades;
-using Assets.Scripts.Serialize;
-using SimpleJSON;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -275,7 +260,7 @@ namespace Assets.Scripts.Dungeons
 							list.Add(pet);
 							if (pet.TypeEnum == PetType.Leviathan)
 							{
-								CDouble elementalDamageMod = attacker.GetElementalDamageMod(pet.Dungeon);
+								CDouble elementalDamageMod = attacker.GetElementalDamageMod(pet.Dungeon, false, 1);
 								CDouble cDouble2 = pet.Dungeon.DefMulti(attacker.Defense);
 								// Counter damage is a fifth of current HP minus attacker defense,
 								// scaled by element and defense multipliers; for example 1000 HP

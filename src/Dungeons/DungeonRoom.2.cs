@@ -6,8 +6,6 @@ using System.Text;
 using System;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using Assets.Scripts.Data.Tasks;
-using Assets.Scripts.Data.Dungeon;
 
 namespace Assets.Scripts.Dungeons
 {

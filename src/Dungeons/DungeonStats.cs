@@ -1388,7 +1388,7 @@ namespace Assets.Scripts.Dungeons {
 		/// after the percentage multipliers, so they are not scaled by them, except by the Owl,
 		/// armor and global multipliers that follow.
 		/// </summary>
-		public CDouble CraftingSpeed(GameState state, Pet pet, bool isT4) {
+		public CDouble CraftingSpeed(GameState state, Pet pet, bool isT4 = false) {
 			if (Class.Type == PetClasses.Alchemist || Class.Type == PetClasses.Blacksmith) {
 				CDouble speed = 100 + Class.Level * 2;
 				CDouble weaponSpecialBoost = 0;

@@ -16,6 +16,10 @@ namespace Assets.Scripts.Dungeons
         /// All is set apart at 99 so that appending new elements after Light (7, 8 and so on)
         /// cannot collide with it.
         /// </summary>
-        All = 99
+        All = 99,
+        /// <summary>
+        /// An element not known yet; no pet or dungeon has it.
+        /// </summary>
+        Unknown = -1
     }
 }

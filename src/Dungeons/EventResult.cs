@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Data;
 using Assets.Scripts.Helper;
-using CodeStage.AntiCheat.ObscuredTypes;
-using LitJson;
 
 namespace Assets.Scripts.Dungeons
 {

@@ -34,6 +34,31 @@ namespace Assets.Scripts.Dungeons
         public static List<Item> CraftableItems = new List<Item>();
         public CDouble MaxCreateable = 0;
         public CDouble CountAvailable = 0;
+        /// <summary>
+        /// The dungeon a stack belongs to; None for the shared inventory.
+        /// </summary>
+        public DungeonTypes DungeonType = DungeonTypes.None;
+
+        /// <summary>
+        /// True when the inventory holds fewer of this item than Count, the cost it stands for.
+        /// </summary>
+        public bool IsTooLittle(GameState state)
+        {
+            return state.Ext.GetItemCount(Type) < Count;
+        }
+
+        public void ShowTooLittleMessage()
+        {
+            Gui.GuiBase.ShowToast("You need " + Count.GuiText + " " + Name + ".");
+        }
+
+        /// <summary>
+        /// Pays this cost: takes Count of the item from the inventory.
+        /// </summary>
+        public void CalcAllInventories(GameState state)
+        {
+            state.Ext.RemoveItem(this, Count);
+        }
 
         /// <summary>
         /// This constructor leaves Type at 0 and the texts empty. InitAllItems uses it to fill

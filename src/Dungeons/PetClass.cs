@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using Assets.Scripts.Data;
 using Assets.Scripts.Helper;
-using Assets.Scripts.Village;
 
 namespace Assets.Scripts.Dungeons
 {
@@ -255,6 +254,19 @@ namespace Assets.Scripts.Dungeons
       // only accumulates.
       if (Level == 100)
         ExpToNextLevel = double.MaxValue;
+    }
+
+    /// <summary>
+    /// Drains the pet's class levels into the free exp pool; half of the exp is lost.
+    /// </summary>
+    public static void MoveClassLevels(GameState state, Pet pet)
+    {
+      PetClass petClass = pet.Dungeon.Class;
+      petClass.SetTotalExpUsed();
+      state.Ext.FreeExpPool += petClass.TotalsExpUsed / 2;
+      petClass.Level = 0;
+      petClass.Experience = 0;
+      petClass.SetExpNeeded();
     }
 
     public void SetTotalExpUsed()

@@ -12,7 +12,7 @@ namespace Assets.Scripts.Dungeons {
 	/// enchant and gem values.
 	/// </summary>
 	public class PetEquip : Serializer {
-		public Equips Type = Equips.Nothing;
+		public Equips Type = Equips.None;
 		public CDouble UpgradeLevel = 0;
 		public Qualities Quality = Qualities.A;
 		public int EquipId = 0;
@@ -335,7 +335,7 @@ namespace Assets.Scripts.Dungeons {
 			}
 			// An empty slot has no base entry, so it returns before the lookup and keeps its
 			// default values.
-			if (Type == Equips.Nothing) {
+			if (Type == Equips.None) {
 				return;
 			}
 			PetEquip baseEquip = BaseEquips.FirstOrDefault(x => x.Type == Type);
@@ -1365,6 +1365,47 @@ namespace Assets.Scripts.Dungeons {
 				GuiBase.ShowToast("Your " + GemElement + " gem lv " + GemLevel.GuiText + " was removed.");
 				GemLevel = 0;
 			}
+		}
+		/// <summary>
+		/// Rebuilds the stats after the caller raised UpgradeLevel.
+		/// </summary>
+		public void MinorUpgrade() {
+			Init();
+		}
+		/// <summary>
+		/// Raises the quality by one grade, up to SSS.
+		/// </summary>
+		public void Reforge() {
+			ApplyUpgrades(EquipUpgrades.Reforge, true);
+		}
+		/// <summary>
+		/// Applies one step of the given improvement: +1 upgrade level, +1 quality grade (capped at
+		/// SSS) or +1 element enchant. With init the stats are rebuilt right away.
+		/// </summary>
+		public void ApplyUpgrades(EquipUpgrades upgradeType, bool init) {
+			switch (upgradeType) {
+				case EquipUpgrades.Upgrade:
+					UpgradeLevel += 1;
+					break;
+				case EquipUpgrades.Reforge:
+					if (Quality < Qualities.SSS) {
+						Quality = Quality + 1;
+					}
+					break;
+				case EquipUpgrades.Enhance:
+					ElementEnhance += 1;
+					break;
+			}
+			if (init) {
+				Init();
+			}
+		}
+		/// <summary>
+		/// Finds the pet wearing this very item in one of its slots.
+		/// </summary>
+		public bool IsEquippedOnPet(GameState state, out Pet pet) {
+			pet = state.Ext.AllPets.FirstOrDefault(x => x.Dungeon.Weapon == this || x.Dungeon.Armor == this || x.Dungeon.Accessory == this);
+			return pet != null;
 		}
 	}
 }

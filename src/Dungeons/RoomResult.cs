@@ -1,3 +1,4 @@
+using Assets.Scripts.Helper;
 using Assets.Scripts.Data;
 using System.Collections.Generic;
 using System.Linq;

@@ -32,5 +32,9 @@ namespace Assets.Scripts.Dungeons
         Sluggernaught,
         DemonKing,
         GoatKing,
+        /// <summary>
+        /// The first boss of the block that grants Gram.
+        /// </summary>
+        TriCamp = 100,
     }
 }

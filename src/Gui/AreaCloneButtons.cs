@@ -1,6 +1,4 @@
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.App;
-using Assets.Scripts.Data.App.State;
 using Assets.Scripts.Gui;
 
 namespace Assets.Scripts.Gui

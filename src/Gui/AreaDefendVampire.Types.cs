@@ -409,7 +409,7 @@ namespace Assets.Scripts.Gui
                     }
                 }
 
-                Instance.LabelStyle.normal.textColor = MainColor;
+                Instance.LabelStyle.normal.textColor = Gui.MainColor;
 
                 // A zero MaxHp gives NaN or infinity; CreateProgressBar clamps both NaN and
                 // negatives to 0 and values above 1 to 1.
@@ -491,7 +491,7 @@ namespace Assets.Scripts.Gui
                 }
 
 
-                Instance.LabelStyle.normal.textColor = MainColor;
+                Instance.LabelStyle.normal.textColor = Gui.MainColor;
                 var percent = 1 - ((double)AttackTimer / AttackInverval.Double);
                 if (width > 100)
                 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Assets.Scripts.Data;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Helper;
+using Assets.Scripts.PetVillage;
 using UnityEngine;
 
 namespace Assets.Scripts.Gui
@@ -23,8 +24,28 @@ namespace Assets.Scripts.Gui
         public static Texture2D ImgWater = Load("Gui/elements/water");
         public static Texture2D ImgEarth = Load("Gui/elements/earth");
         public static Texture2D ImgWind = Load("Gui/elements/wind");
+        public static Texture2D ImgAll = Load("Gui/elements/all");
         public static Texture2D PetStones = Load("Gui/pets/pet_stones");
         public static Texture2D DailyPack;
+
+        /// <summary>
+        /// What the last popup showed: an equip just made, an item or a statue just got.
+        /// </summary>
+        public static PetEquip FinishedEquip;
+        public static Item ItemToShow;
+        public static Statue StatueToDisplay;
+
+        /// <summary>
+        /// The foods in the order of the feed toolbar.
+        /// </summary>
+        public enum FoodType
+        {
+            Free,
+            Puny,
+            Strong,
+            Mighty,
+            Chocolate
+        }
 
         public static Color FontColorProgressbar { get; set; } = Color.white;
         public static GUIStyle LabelStyle = new GUIStyle();
@@ -111,13 +132,13 @@ namespace Assets.Scripts.Gui
         /// <summary>
         /// Asks for a number from 0 to max; OK hands it on, whole unless decimals are allowed.
         /// </summary>
-        public static void ShowNumberInput(string title, CDouble current, CDouble max, Action<BigDouble> onOk, bool allowDecimals = false)
+        public static void ShowNumberInput(string title, CDouble current, CDouble max, Action<BigDouble> onOk, bool decimalsAllowed = false)
         {
             numberTitle = title;
             numberText = current.ToString();
             numberMax = max;
             numberOk = onOk;
-            numberDecimals = allowDecimals;
+            numberDecimals = decimalsAllowed;
             numberShowing = true;
         }
 
@@ -167,8 +188,16 @@ namespace Assets.Scripts.Gui
             return new Texture2D(width, height);
         }
 
-        public static Texture2D GetElementImage(Elements element, bool small = true)
+        /// <summary>
+        /// The element's picture; mixed (or All) shows the picture of all elements.
+        /// </summary>
+        public static Texture2D GetElementImage(Elements element, bool mixed = false)
         {
+            if (mixed || element == Elements.All)
+            {
+                return ImgAll;
+            }
+
             switch (element)
             {
                 case Elements.Fire:
@@ -185,6 +214,79 @@ namespace Assets.Scripts.Gui
         }
 
         /// <summary>
+        /// Feeds each pet full with the food chosen: free food fills a pet for 8 hours, puny food
+        /// for 12, strong for 16, mighty for 20 and chocolate for 24; a pet that is not full yet
+        /// eats one portion of the paid foods, while there are some left.
+        /// </summary>
+        public static void FeedPets(List<Pet> pets, FoodType food)
+        {
+            Ext ext = App.State.Ext;
+            CDouble full = (8 + 4 * (int) food) * 3600000L;
+            foreach (Pet pet in pets)
+            {
+                if (pet.FeedTimer >= full)
+                {
+                    continue;
+                }
+
+                switch (food)
+                {
+                    case FoodType.Puny when ext.PunyFood >= 1:
+                        ext.PunyFood -= 1;
+                        break;
+                    case FoodType.Strong when ext.StrongFood >= 1:
+                        ext.StrongFood -= 1;
+                        break;
+                    case FoodType.Mighty when ext.MightyFood >= 1:
+                        ext.MightyFood -= 1;
+                        break;
+                    case FoodType.Chocolate when ext.Chocolate >= 1:
+                        ext.Chocolate -= 1;
+                        break;
+                    case FoodType.Free:
+                        break;
+                    default:
+                        ShowToast("Not enough food for all pets.");
+                        return;
+                }
+
+                pet.FeedTimer = full;
+            }
+        }
+
+        /// <summary>
+        /// How an element fights: an enemy deals damage of its element, and a pet's value of that
+        /// element lowers it.
+        /// </summary>
+        public static string GetElementDescription(Elements element)
+        {
+            if (element == Elements.Neutral)
+            {
+                return "Neutral enemies attack with the element your pets resist least.";
+            }
+
+            string name = element.ToString().ToLower();
+            return element + " enemies deal " + name + " damage, and the " + name + " value of your pets lowers it.";
+        }
+
+        /// <summary>
+        /// Draws the queued toasts; they vanish together a few seconds after the last one came.
+        /// </summary>
+        public static void showToast()
+        {
+            toastTimeLeft -= Time.deltaTime;
+            if (toastTimeLeft <= 0)
+            {
+                Toasts.Clear();
+            }
+
+            for (int i = 0; i < Toasts.Count; i++)
+            {
+                GUI.Box(new Rect(Width(280), Height(540 - 40 * (Toasts.Count - 1 - i)), Width(400), Height(35)), Toasts[i]);
+            }
+        }
+
+        /// <summary>
         /// Draws the queued messages over the page: the tooltip, the toasts, then the dialog, the
         /// number input and the big message, each with its buttons.
         /// </summary>
@@ -197,16 +299,7 @@ namespace Assets.Scripts.Gui
                 GUI.Box(new Rect(Width(600), Height(430), Width(350), Height(160)), tip);
             }
 
-            toastTimeLeft -= Time.deltaTime;
-            if (toastTimeLeft <= 0)
-            {
-                Toasts.Clear();
-            }
-
-            for (int i = 0; i < Toasts.Count; i++)
-            {
-                GUI.Box(new Rect(Width(280), Height(540 - 40 * (Toasts.Count - 1 - i)), Width(400), Height(35)), Toasts[i]);
-            }
+            showToast();
 
             if (dialogShowing)
             {

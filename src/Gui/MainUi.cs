@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Assets.Scripts.Data;
 using Assets.Scripts.Helper;
 using UnityEngine;
@@ -15,10 +16,47 @@ namespace Assets.Scripts.Gui
 
         public enum Pages
         {
-            None
+            None,
+            PetsVisit
         }
 
+        /// <summary>
+        /// The menu button of each page.
+        /// </summary>
+        private static readonly Dictionary<Pages, string> PageNames = new Dictionary<Pages, string>
+        {
+            { Pages.PetsVisit, "Pets" }
+        };
+
         public static Pages CurrentPage = Pages.None;
+
+        /// <summary>
+        /// Set when crafting made more than 9000 anothings.
+        /// </summary>
+        public static bool Over9000Anothings;
+
+        public Challenge ChallengeToStart;
+        public bool ShouldShowRebirthDialog;
+        public bool HigherCrystalPossible;
+        public bool ShouldShowCloneEdit;
+        public bool UpdateTimeOneClone;
+
+        public static void ShowPage(Pages page)
+        {
+            CurrentPage = page;
+        }
+
+        /// <summary>
+        /// Closes the open page.
+        /// </summary>
+        public void UncheckCurrencyToggles()
+        {
+            CurrentPage = Pages.None;
+        }
+
+        public static void InitPurchases()
+        {
+        }
 
         private void Awake()
         {
@@ -41,25 +79,27 @@ namespace Assets.Scripts.Gui
             GUI.Box(new Rect(0, 0, Screen.width, Screen.height), "");
 
             int left = 5;
-            foreach (Pages page in Enum.GetValues(typeof(Pages)))
+            foreach (KeyValuePair<Pages, string> page in PageNames)
             {
-                if (page == Pages.None)
+                if (GUI.Button(new Rect(GuiBase.Width(left), GuiBase.Height(5), GuiBase.Width(100), GuiBase.Height(30)), page.Value))
                 {
-                    continue;
-                }
-
-                if (GUI.Button(new Rect(GuiBase.Width(left), GuiBase.Height(5), GuiBase.Width(100), GuiBase.Height(30)), page.ToString()))
-                {
-                    CurrentPage = page;
+                    ShowPage(page.Key);
                 }
 
                 left += 105;
             }
 
+            switch (CurrentPage)
+            {
+                case Pages.PetsVisit:
+                    PetUi.Instance.Show();
+                    break;
+            }
+
             Statistic statistic = App.State.Statistic;
             GUI.Label(new Rect(GuiBase.Width(5), GuiBase.Height(575), GuiBase.Width(950), GuiBase.Height(25)),
-                "Time played: " + statistic.TimePlayed.MsToGuiText(true) + "   Since rebirth: " +
-                statistic.TimePlayedSinceRebirth.MsToGuiText(true) + "   Offline: " + Conv.MsToGuiText(statistic.TimeOffline * 1000, true));
+                "Time played: " + statistic.TimePlayed.MsToGuiText() + "   Since rebirth: " +
+                statistic.TimePlayedSinceRebirth.MsToGuiText() + "   Offline: " + Conv.MsToGuiText(statistic.TimeOffline * 1000));
 
             GuiBase.DrawMessages();
         }

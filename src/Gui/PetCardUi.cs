@@ -199,7 +199,7 @@ namespace Assets.Scripts.Gui
 				// 20th entry the column shifts 160 to the right and starts again at the top.
 				foreach (var item in App.State.AllCreations)
 				{
-					if (item.TypeEnum == CreationType.Player)
+					if (item.TypeEnum == Creation.CreationType.Player)
 						continue;
 
 					var god = item.GodToDefeat;
@@ -382,7 +382,7 @@ namespace Assets.Scripts.Gui
 
 						GUI.Label(new Rect(Width(x + 90), Height(MarginTop + 5), Width(30), Height(30)), new GUIContent(GetElementImage(Battle.CardToWin.Element)));
 						// Only cards with an element show the bonus element with a +2 marker.
-						if (Battle.CardToWin.Element != PetCardElement.None)
+						if (Battle.CardToWin.Element != Dungeons.Elements.Neutral)
 						{
 							GUI.Label(new Rect(Width(x + 5), Height(MarginTop + 95), Width(20), Height(20)), new GUIContent(GetElementImage(Battle.CardToWin.BonusElement())));
 							GUI.DrawTexture(new Rect(Width(x + 12), Height(MarginTop + 95), Width(20), Height(20)), Plus);
@@ -446,7 +446,7 @@ namespace Assets.Scripts.Gui
 						GUI.DrawTexture(new Rect(Width(left + 10), Height(top + 21), Width(25), Height(25)), NumberImage(card.Bottom));
 
 						GUI.Label(new Rect(Width(left + 90), Height(top + 5), Width(30), Height(30)), new GUIContent(GetElementImage(card.Element)));
-						if (card.Element != PetCardElement.None)
+						if (card.Element != Dungeons.Elements.Neutral)
 						{
 							GUI.Label(new Rect(Width(left + 5), Height(top + 95), Width(20), Height(20)), new GUIContent(GetElementImage(card.BonusElement())));
 							GUI.DrawTexture(new Rect(Width(left + 12), Height(top + 95), Width(20), Height(20)), Plus);
@@ -524,7 +524,7 @@ namespace Assets.Scripts.Gui
 						GUI.DrawTexture(new Rect(Width(x + 10), Height(top + 21), Width(25), Height(25)), NumberImage(card.Bottom));
 
 						GUI.Label(new Rect(Width(x + 75), Height(top), Width(25), Height(25)), new GUIContent(GetElementImage(card.Element)));
-						if (card.Element != PetCardElement.None)
+						if (card.Element != Dungeons.Elements.Neutral)
 						{
 							GUI.Label(new Rect(Width(x + 5), Height(top + 75), Width(20), Height(20)), new GUIContent(GetElementImage(card.BonusElement())));
 							GUI.DrawTexture(new Rect(Width(x + 12), Height(top + 75), Width(20), Height(20)), Plus);
@@ -557,7 +557,7 @@ namespace Assets.Scripts.Gui
 						GUI.DrawTexture(new Rect(Width(x + 10), Height(top + 21), Width(25), Height(25)), NumberImage(card.Bottom));
 
 						GUI.Label(new Rect(Width(x + 75), Height(top), Width(25), Height(25)), new GUIContent(GetElementImage(card.Element)));
-						if (card.Element != PetCardElement.None)
+						if (card.Element != Dungeons.Elements.Neutral)
 						{
 							GUI.Label(new Rect(Width(x + 5), Height(top + 75), Width(20), Height(20)), new GUIContent(GetElementImage(card.BonusElement())));
 							GUI.DrawTexture(new Rect(Width(x + 12), Height(top + 75), Width(20), Height(20)), Plus);
@@ -882,7 +882,7 @@ namespace Assets.Scripts.Gui
 				GUI.DrawTexture(new Rect(Width(x + 10), Height(top + 21), Width(25), Height(25)), NumberImage(card.Bottom));
 
 				GUI.Label(new Rect(Width(x + 75), Height(top), Width(25), Height(25)), new GUIContent(GetElementImage(card.Element)));
-				if (card.Element != PetCardElement.None)
+				if (card.Element != Dungeons.Elements.Neutral)
 				{
 					GUI.Label(new Rect(Width(x + 5), Height(top + 75), Width(20), Height(20)), new GUIContent(GetElementImage(card.BonusElement())));
 					GUI.DrawTexture(new Rect(Width(x + 12), Height(top + 75), Width(20), Height(20)), Plus);

@@ -595,7 +595,7 @@ namespace Assets.Scripts.Gui
 
                     // An Undecided class has no class levels to raise, so class exp is refused
                     // until the pet evolves.
-                    if (ToolbarExpType == 1 && dungeon.Class.Type == PetClasses.Undecided)
+                    if (ToolbarExpType == 1 && dungeon.Class.Type == PetClasses.None)
                     {
                         ShowToast("Your pet needs to be evolved!");
                     }

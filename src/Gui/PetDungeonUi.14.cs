@@ -643,6 +643,7 @@ namespace Assets.Scripts.Gui
 							visitedPet.TypeEnum == PetType.Goblin ||
 							visitedPet.TypeEnum == PetType.Basilisk ||
 							visitedPet.TypeEnum == PetType.Bat);
+						Item selectedCost = visitedPet.Dungeon.Class.NeededItemsForEvo;
 
 						ShowDialog("Evolve " + visitedPet.Name + "?",
 												"You will evolve " + visitedPet.Name + " to the class " + (PetClasses)(ClassId + 1) + ". You can change the class later, but the cost is relatively high.",

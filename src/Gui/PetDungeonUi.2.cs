@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Assets.Scripts.Data;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Helper;
-using Assets.Scripts.Save;
 using UnityEngine;
 
 namespace Assets.Scripts.Gui
@@ -197,7 +196,7 @@ namespace Assets.Scripts.Gui
             }
         }
 
-        private PetEquip GetBestEquip(EquipSlot slot, Elements element)
+        internal PetEquip GetBestEquip(EquipSlot slot, Elements element)
         {
             List<PetEquip> listAllElements = new List<PetEquip>();
             foreach (PetEquip equip in App.State.Ext.PetEquips)

@@ -3,8 +3,6 @@ using System.Linq;
 using UnityEngine;
 using Assets.Scripts.Data;
 using Assets.Scripts.Dungeons;
-using Assets.Scripts.Grimoires;
-using Assets.Scripts.Pets;
 using Assets.Scripts.Helper;
 #if UNITY_SERVER
 using System.Collections.Concurrent;

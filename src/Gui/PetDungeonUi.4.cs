@@ -39,7 +39,7 @@ namespace Assets.Scripts.Gui
 
             foreach (var t in this.TowerMonsters)
             {
-                GUI.Label(new Rect(Width(marginLeft), Height(this.MarginTop - 10), Width(20), Height(20)), this.GetElementImage(t.Stats.Element, false));
+                GUI.Label(new Rect(Width(marginLeft), Height(this.MarginTop - 10), Width(20), Height(20)), GetElementImage(t.Stats.Element, false));
                 GUI.Label(new Rect(Width(marginLeft + 20), Height(this.MarginTop - 10), Width(150), Height(30)), new GUIContent(t.Name, t.Description));
                 GUI.Label(new Rect(Width(marginLeft + 150), Height(this.MarginTop - 10), Width(250), Height(40)), new GUIContent(t.StatsDescriptionShort.Replace(", Def", "\nDef"), t.StatsDescription));
 

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Assets.Scripts.Data;
-using Assets.Scripts.GameLogic;
 using Assets.Scripts.Dungeons;
-using Assets.Scripts.Dungeons.SchoolDungeon;
 using Assets.Scripts.Gui;
 
 namespace Assets.Scripts.Gui

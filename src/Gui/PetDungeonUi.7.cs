@@ -5,9 +5,7 @@ using Assets.Scripts.Data;
 using System.Linq;
 using Assets.Scripts.Helper;
 using System.Text;
-using Steamworks;
 using Random = System.Random;
-using Assets.Scripts.Data.App.State;
 
 namespace Assets.Scripts.Gui
 {
@@ -17,7 +15,7 @@ namespace Assets.Scripts.Gui
         /// Draws the type name, up to three equipment icons in one row and up to three gem icons
         /// below it; the element icon, when given, shifts the name right by 15.
         /// </summary>
-        private void AddPetRecommendation(int marginLeft, int marginTop, string typeName, Elements element, Equips weapon, Equips armor, Equips acc, Gem gem1 = null, Gem gem2 = null, Gem gem3 = null)
+        private void AddPetRecommendation(int marginLeft, int marginTop, string typeName, Elements element, Equips weapon = Equips.None, Equips armor = Equips.None, Equips acc = Equips.None, Gem gem1 = null, Gem gem2 = null, Gem gem3 = null)
         {
             int left = marginLeft;
             if (element != Elements.All)

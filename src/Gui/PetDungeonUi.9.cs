@@ -27,7 +27,7 @@ namespace Assets.Scripts.Gui
             }
             else
             {
-                if (party.CurrentDungeon != Dungeon.None)
+                if (party.CurrentDungeon != DungeonTypes.None)
                 {
                     GUI.Label(new Rect(Width(left), Height(MarginTop + 5), Width(200), Height(30)), new GUIContent("Visits " + party.CurrentDungeon.ToString().SpaceBeforeUppercase(), "You can't make any changes to this team while it is in a dungeon."));
                 }
@@ -134,7 +134,7 @@ namespace Assets.Scripts.Gui
                     pet = party.Pets.FirstOrDefault(x => x.DungeonPartySlot == i + 1);
                 }
 
-                if (party.CurrentDungeon == Dungeon.None)
+                if (party.CurrentDungeon == DungeonTypes.None)
                 {
                     if (GUI.Button(
                         new Rect(Width(l), Height(top), Width(60),
@@ -215,7 +215,7 @@ namespace Assets.Scripts.Gui
                 {
                     item = party.ItemsToUse[i];
                     // Items can only be changed while the team isn't in a dungeon.
-                    if (party.CurrentDungeon == Dungeon.None &&
+                    if (party.CurrentDungeon == DungeonTypes.None &&
                         GUI.Button(new Rect(Width(left + (i * 55)), Height(MarginTop), Width(50), Height(60)), ""))
                     {
                         ItemIndex = i;
@@ -235,7 +235,7 @@ namespace Assets.Scripts.Gui
                 }
                 else
                 {
-                    if (party.CurrentDungeon == Dungeon.None &&
+                    if (party.CurrentDungeon == DungeonTypes.None &&
                         GUI.Button(new Rect(Width(left + (i * 55)), Height(MarginTop), Width(50), Height(60)), "Add\nitem"))
                     {
                         ItemIndex = i;

@@ -2764,5 +2764,25 @@ namespace Assets.Scripts.Gui
 			mighty,
 			lucky
 		}
+
+		/// <summary>
+		/// Turns every grade 1 crystal of the crystal factory into one crystal power; then it
+		/// waits for the next free draw.
+		/// </summary>
+		private void SacrificeCrystals()
+		{
+			CDouble count = 0;
+			foreach (CrystalModule module in App.State.Ext.Factory.AllModules)
+			{
+				foreach (Crystal crystal in module.Crystals.Where(x => x.Level == 1))
+				{
+					count += crystal.Count;
+					crystal.Count = 0;
+				}
+			}
+			App.State.PremiumBoni.CrystalPower += count;
+			App.State.Statistic.HasSacrificedCrystals = true;
+			ShowToast("You sacrificed " + count.GuiText + " crystals for " + count.GuiText + " crystal power.");
+		}
 	}
 }

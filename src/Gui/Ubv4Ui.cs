@@ -1,6 +1,5 @@
 using Assets.Scripts.Data;
 using Assets.Scripts.Dungeons;
-using Assets.Scripts.GameLoop;
 using Assets.Scripts.Helper;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,7 @@ namespace Assets.Scripts.Helper
 {
     /// <summary>
     /// Save format and text helpers. A serialized object is "key:value;" pairs encoded as base64;
-    /// in a value, '\' and ';' are escaped with '\'. A list value is its elements joined by ','
+    /// in a value, '\' and ';' are escaped with '\'. A list value is its elements joined by '&'
     /// (nested objects are base64 and enums are saved as their numbers), so an empty list reads
     /// back as one empty element.
     /// </summary>
@@ -37,7 +37,7 @@ namespace Assets.Scripts.Helper
 
         public static void AppendList<T>(this StringBuilder sb, IEnumerable<T> list, string key)
         {
-            sb.AppendValue(key, string.Join(",", list.Select(ListElement)));
+            sb.AppendValue(key, string.Join("&", list.Select(ListElement)));
         }
 
         private static string ListElement<T>(T element)
@@ -143,7 +143,7 @@ namespace Assets.Scripts.Helper
 
         public static List<string> getListArrayFromParts(this IEnumerable<string> parts, string key)
         {
-            return (ValueOf(parts, key) ?? "").Split(',').ToList();
+            return (ValueOf(parts, key) ?? "").Split('&').ToList();
         }
 
         public static int StringToInt(this string text, int defaultValue = 0)
@@ -196,41 +196,33 @@ namespace Assets.Scripts.Helper
         }
 
         /// <summary>
-        /// "1d 02:03:04" (days only when there are some), or in words: "1 day 2 hours 3 minutes 4 seconds".
+        /// "1d 02:03:04" (days only when there are some); with includeMs "1d 02:03:04.567".
         /// </summary>
-        public static string MsToGuiText(this long ms, bool inWords = false)
+        public static string MsToGuiText(this long ms, bool includeMs = false)
         {
             TimeSpan time = TimeSpan.FromMilliseconds(Math.Max(0, ms));
-            if (!inWords)
-            {
-                string clock = time.ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture);
-                return time.Days > 0 ? time.Days + "d " + clock : clock;
-            }
-
-            List<string> words = new List<string>();
-            AddUnit(words, time.Days, "day");
-            AddUnit(words, time.Hours, "hour");
-            AddUnit(words, time.Minutes, "minute");
-            AddUnit(words, time.Seconds, "second");
-            return words.Count == 0 ? "0 seconds" : string.Join(" ", words);
+            string clock = time.ToString(includeMs ? @"hh\:mm\:ss\.fff" : @"hh\:mm\:ss", CultureInfo.InvariantCulture);
+            return time.Days > 0 ? time.Days + "d " + clock : clock;
         }
 
-        private static void AddUnit(List<string> words, int count, string unit)
+        public static string MsToGuiText(this int ms, bool includeMs = false)
         {
-            if (count > 0)
-            {
-                words.Add(count + " " + unit + (count == 1 ? "" : "s"));
-            }
+            return MsToGuiText((long) ms, includeMs);
         }
 
-        public static string MsToGuiText(this int ms, bool inWords = false)
+        public static string MsToGuiText(this CDouble ms, bool includeMs = false)
         {
-            return MsToGuiText((long) ms, inWords);
+            return MsToGuiText(ms.ToLong(), includeMs);
         }
 
-        public static string MsToGuiText(this CDouble ms, bool inWords = false)
+        public static string FirstLetterToUpperCase(this string text)
         {
-            return MsToGuiText(ms.ToLong(), inWords);
+            return string.IsNullOrEmpty(text) ? text : char.ToUpper(text[0]) + text.Substring(1);
+        }
+
+        public static string ToGuiText(this int value, bool fixedDecimals = false, int decimals = 2, bool shortForm = true)
+        {
+            return new CDouble(value).ToGuiText(fixedDecimals, decimals, shortForm);
         }
 
         /// <summary>

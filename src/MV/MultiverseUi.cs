@@ -1,14 +1,8 @@
 using System;
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.Skill;
 using Assets.Scripts.Gui;
 using UnityEngine;
-using Assets.Scripts.Devil;
-using Assets.Scripts.God;
 using Assets.Scripts.Helper;
-using Assets.Scripts.Pet;
-using Assets.Scripts.Pet.PetEnums;
-using Assets.Scripts.Research;
 using UnityEngine.SocialPlatforms;
 using FontStyle = UnityEngine.FontStyle;
 

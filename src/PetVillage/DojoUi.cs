@@ -3,7 +3,6 @@ using System.Linq;
 using Assets.Scripts.Data;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Gui;
-using Assets.Scripts.Gui.Shops;
 using Assets.Scripts.Helper;
 using UnityEngine;
 

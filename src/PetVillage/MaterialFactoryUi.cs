@@ -1,6 +1,5 @@
 using Assets.Scripts.Gui;
 using Assets.Scripts.Data;
-using Assets.Scripts.GodPowers;
 using UnityEngine;
 
 namespace Assets.Scripts.PetVillage

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.Battle;
 using Assets.Scripts.Gui;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using Assets.Scripts.Data;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Gui;
 using Assets.Scripts.Helper;
-using Assets.Scripts.UI.Popup;
 
 namespace Assets.Scripts.PetVillage
 {

@@ -1,5 +1,4 @@
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.Battle;
 using Assets.Scripts.Gui;
 using UnityEngine;
 using UnityEngine.UI;

@@ -88,7 +88,7 @@ namespace Assets.Scripts.PetVillage
             // While an event runs or is still winding down, a Summer statue can be paid for with
             // 500 event items. Any other statue, or a player with fewer than 500 items, falls
             // through to the Pet Stone price.
-            if (UpdateStats.CurrentEvent != Event.none || UpdateStats.TimeTillEventRemoved > 0)
+            if (UpdateStats.CurrentEvent != Events.None || UpdateStats.TimeTillEventRemoved > 0)
             {
                 if (state.Statistic.EvenItems >= 500 && Type == StatueType.Summer2024)
                 {

@@ -2,11 +2,6 @@ using Assets.Scripts.Data;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Gui;
 using Assets.Scripts.Helper;
-using Assets.Scripts.Objects;
-using Assets.Scripts.Objects.Upgrader;
-using Assets.Scripts.UI;
-using Assets.Scripts.UI.Popup;
-using Assets.Scripts.UI.Views;
 using UnityEngine;
 using UnityEngine.UI;
 namespace Assets.Scripts.PetVillage

@@ -1136,7 +1136,7 @@ namespace Assets.Scripts.PetVillage
                         {
                             foreach (var pet in petExtrasAvailableForUse)
                             {
-                                if (pet.Dungeon.Element == Elements.None && pet.Dungeon.Class.Level >= requirement.Level)
+                                if (pet.Dungeon.Element == Elements.Neutral && pet.Dungeon.Class.Level >= requirement.Level)
                                 {
                                     petExtrasAvailableForUse.Remove(pet);
                                     valueReached = true;

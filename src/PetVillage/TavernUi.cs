@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.Campaign;
 using Assets.Scripts.Gui;
-using Assets.Scripts.Social;
 using UnityEngine;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Helper;
-using Debug = Assets.Scripts.Helper.Debug;
 
 namespace Assets.Scripts.PetVillage
 {
@@ -1138,7 +1135,7 @@ namespace Assets.Scripts.PetVillage
             {
                 foreach (var p in quest.PetRequirements)
                 {
-                    if (p.Extra != PetDungeonClasses.None)
+                    if (p.Extra != PetBonusType.None)
                     {
                         reqPets += Conv.SpaceBeforeUppercase(p.Extra.ToString(), false) + " (cl " + p.Level.GuiText + "), ";
                     }
@@ -1162,7 +1159,7 @@ namespace Assets.Scripts.PetVillage
             {
                 foreach (var p in quest.PetBonus)
                 {
-                    if (p.Extra != PetDungeonClasses.None)
+                    if (p.Extra != PetBonusType.None)
                     {
                         reqPets += Conv.SpaceBeforeUppercase(p.Extra.ToString(), false) + " (cl " + p.Level.GuiText + "), ";
                     }
@@ -1225,7 +1222,7 @@ namespace Assets.Scripts.PetVillage
                 marginTop += 25;
             }
 
-            if (quest.ExtraReward != PetExtraClasses.None)
+            if (quest.ExtraReward != QuestReward.None)
             {
                 GUI.Label(new Rect(Width(left), Height(marginTop), Width(600), Height(60)),
                     "Extra reward: " + quest.GetExtraRewardDes());
@@ -1329,7 +1326,7 @@ namespace Assets.Scripts.PetVillage
                         {
                             isNeeded = true;
                         }
-                        else if (petReq.Extra == PetDungeonClasses.None && pet.Dungeon.Class.EvoBoni == EvoBonus.AllClasses && pet.IsUpgraded)
+                        else if (petReq.Extra == PetBonusType.None && pet.Dungeon.Class.EvoBoni == EvoBonus.AllClasses && pet.IsUpgraded)
                         {
                             isNeeded = true;
                         }
@@ -1347,7 +1344,7 @@ namespace Assets.Scripts.PetVillage
                         {
                             isBonus = true;
                         }
-                        else if (petReq.Extra == PetDungeonClasses.None && pet.Dungeon.Class.EvoBoni == EvoBonus.AllClasses && pet.IsUpgraded)
+                        else if (petReq.Extra == PetBonusType.None && pet.Dungeon.Class.EvoBoni == EvoBonus.AllClasses && pet.IsUpgraded)
                         {
                             isBonus = true;
                         }
@@ -1493,7 +1490,7 @@ namespace Assets.Scripts.PetVillage
                 reqPets += "\n\nRequired classes:\n";
                 foreach (var p in SelectedQuest.PetRequirements)
                 {
-                    if (p.Extra != PetDungeonClasses.None)
+                    if (p.Extra != PetBonusType.None)
                     {
                         reqPets += Conv.SpaceBeforeUppercase(p.Extra.ToString(), false) + " (cl " + p.Level.GuiText + "), ";
                     }
@@ -1514,7 +1511,7 @@ namespace Assets.Scripts.PetVillage
                 reqPets += "\n\nBonus pets:\n";
                 foreach (var p in SelectedQuest.PetBonus)
                 {
-                    if (p.Extra != PetDungeonClasses.None)
+                    if (p.Extra != PetBonusType.None)
                     {
                         reqPets += Conv.SpaceBeforeUppercase(p.Extra.ToString(), false) + " (cl " + p.Level.GuiText + "), ";
                     }

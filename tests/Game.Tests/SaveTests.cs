@@ -42,7 +42,7 @@ namespace Game.Tests
 
             string output = PlayerRun.Run("click Play\nscreen\n");
 
-            Assert.Contains("Time played: 1 minute 30 seconds", output);
+            Assert.Contains("Time played: 00:01:30", output);
         }
 
         [Fact]

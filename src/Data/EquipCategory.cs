@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Data
+{
+    public enum EquipCategory
+    {
+        Special
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Data
+{
+    public class MonumentEquip : Equip
+    {
+        public string Description = "";
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Data
+{
+    public class SpecialEquip : Equip
+    {
+        public string Description = "";
+    }
+}

@@ -1,0 +1,25 @@
+using Assets.Scripts.Gui;
+using Assets.Scripts.Data;
+using UnityEngine;
+
+namespace Assets.Scripts.PetVillage
+{
+    /// <summary>
+    /// Placeholder screen for the battle tent building, shaped like ForgeUi; it only draws a title and a
+    /// notice and keeps no state.
+    /// </summary>
+    public class BattleTentUi : GuiBase
+    {
+        public static BattleTentUi Instance = new BattleTentUi();
+
+        public void Init(GameState state)
+        {
+        }
+
+        public void Show(GUIStyle labelStyle, int left, int top)
+        {
+            GUI.Label(new Rect(Width(left), Height(top), Width(600), Height(60)), "Battle Tent");
+            GUI.Label(new Rect(Width(left), Height(top + 50), Width(600), Height(60)), "Not implemented yet, please wait for a future update.");
+        }
+    }
+}
