@@ -108,9 +108,9 @@ namespace Assets.Scripts.Adv
             Conv.AppendValue(sb, "d", Rank.Serialize());
             Conv.AppendValue(sb, "e", (int) CurrentClassType);
             Conv.AppendList(sb, Classes, "f");
-            Conv.AppendList(sb, LearnedSkills, "g");
-            Conv.AppendList(sb, SetActiveSkills, "h");
-            Conv.AppendList(sb, SetPassiveSkills, "i");
+            Conv.AppendList(sb, LearnedSkills.Union(ActiveSkills).Union(PassiveSkills), "g");
+            Conv.AppendList(sb, ActiveSkills.Select(x => x.Type), "h");
+            Conv.AppendList(sb, PassiveSkills.Select(x => x.Type), "i");
             Conv.AppendValue(sb, "j", DeathCount.Serialize());
             Conv.AppendValue(sb, "k", EnemiesDefeated.Serialize());
             Conv.AppendValue(sb, "l", MaxDamageOneHit.Serialize());

@@ -842,9 +842,9 @@ namespace Assets.Scripts.Adv
             // its own rounding.
             this.Experience.Round();
             // One large gain can raise several levels in one call. The threshold is recalculated
-            // after each level. Example: from level 0 with 300 experience, 10 is spent for level 1
-            // and 30 for level 2, then 290 is not enough for the 190 needed at level 3, so 100
-            // remains.
+            // after each level. Example: from level 0 with 300 experience, 10 is spent for level 1,
+            // 30 for level 2 and 90 for level 3, then 170 is not enough for the 190 needed at
+            // level 3, so 170 remains.
             while (this.Experience >= this.ExpToNextLevel)
             {
                 this.Experience -= this.ExpToNextLevel;

@@ -72,6 +72,8 @@ namespace Assets.Scripts.Adv
                 if (!string.IsNullOrEmpty(e))
                     OwnedEquips.Add(new AdvEquip(e));
             }
+            // The player wears the owned equips themselves, not the copies saved with the player.
+            Player.Equips = OwnedEquips.Where(x => x.EquippedSlot != AdvEquipSlot.None).ToList();
             // init everything!
             Init();
         }

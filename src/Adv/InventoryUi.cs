@@ -58,9 +58,9 @@ namespace Assets.Scripts.Adv
             // The list and the worn item are refreshed together, so EquippedEquip always belongs
             // to the slot last picked here.
             AvailableEquip = App.State.Adventure.GetAvailableEquip(CurrentSlot);
-            // Null when nothing in the list is worn in exactly this slot; CompareEquip then draws
-            // only the selected item.
-            EquippedEquip = AvailableEquip.FirstOrDefault(x => x.EquippedSlot == slot);
+            // Null for "All" and when nothing in the list is worn in exactly this slot;
+            // CompareEquip then draws only the selected item.
+            EquippedEquip = AvailableEquip.FirstOrDefault(x => x.EquippedSlot == slot && slot != AdvEquipSlot.None);
         }
 
         void ShowInventory(int marginLeft, int marginTop)
@@ -87,9 +87,6 @@ namespace Assets.Scripts.Adv
             if(CurrentSlot == AdvEquipSlot.None)
             {
                 CurrentName = "All";
-                // After the label text is taken, the slot is reset to MainHand, so "All" lasts
-                // only until the next repaint and later code sees MainHand.
-                CurrentSlot = AdvEquipSlot.MainHand;
             }
             LabelStyle.fontStyle = FontStyle.Bold;
 
@@ -259,9 +256,9 @@ namespace Assets.Scripts.Adv
                         {
                             Player.SetEquip(currentEquip, CurrentSlot2);
                         }
-                        // Rebuilt right after the change so the button labels and count reflect
-                        // the new state on the next pass.
-                        AvailableEquip = Adv.GetAvailableEquip(CurrentSlot);
+                        // Rebuilt right after the change so the button labels, count and worn item
+                        // reflect the new state on the next pass.
+                        SetCurrentSlot(CurrentSlot);
                     }
 
                     marginTop += 35;

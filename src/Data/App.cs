@@ -1,4 +1,6 @@
 using System.IO;
+using System.Text;
+using Assets.Scripts.Gui;
 using Assets.Scripts.Dungeons;
 using Assets.Scripts.Helper;
 using UnityEngine;
@@ -72,6 +74,7 @@ namespace Assets.Scripts.Data
             DungeonEvent.InitAllEvents();
             Dungeon.InitDungeons();
             Dungeon.InitChallengeDungeons();
+            PetCard.InitAllCards();
             tablesLoaded = true;
         }
 
@@ -105,17 +108,96 @@ namespace Assets.Scripts.Data
                 State.Statistic.TimeOffline += offlineMs / 1000;
                 if (EnableOfflineCalc)
                 {
-                    State.UpdateDuration(offlineMs);
+                    StringBuilder offlineText = new StringBuilder();
+                    State.Fishing.OfflineCalc(State, offlineMs, offlineText);
+                    State.UpdateDuration(offlineMs, true);
+                    if (offlineText.Length > 0)
+                    {
+                        GuiBase.ShowBigMessage(offlineText.ToString().Trim());
+                    }
                 }
             }
         }
 
         /// <summary>
-        /// Starts a new rebirth: the time since rebirth starts again and the rebirth is counted.
+        /// Starts a new rebirth (isChallenge: one a challenge start makes). A running challenge
+        /// counts it, and the day challenges that add up their rebirths keep what this one reached.
+        /// The rebirth is counted; divinity, the creations and their gods, the monuments, mights,
+        /// trainings, skills and fights, P.Baal of this rebirth, the lucky draw multipliers and the
+        /// time since rebirth start again; the shadow clones come back to their cap.
         /// </summary>
         public static void Rebirth(bool isChallenge)
         {
-            State.Statistic.TotalRebirths++;
+            Statistic stats = State.Statistic;
+            if (stats.Challenge != ChallengeType.None)
+            {
+                stats.RebirthsAfterChallenge++;
+                stats.RebirthsAfterUAC++;
+                if (stats.Challenge == ChallengeType.DMVC)
+                {
+                    stats.LastMultiverseLevels.Add(State.Multiverse.Level.ToInt());
+                }
+
+                if (stats.Challenge == ChallengeType.DMC)
+                {
+                    stats.DMCMightGained += stats.TotalMightThisRebirth(State);
+                }
+
+                if (stats.Challenge == ChallengeType.DNDC)
+                {
+                    stats.DayNoDivChallengeMonuments += stats.DNDCMonumentPoints(State);
+                }
+            }
+
+            State.PremiumBoni.Rebirth(State);
+            Multiplier multi = State.Multiplier;
+            multi.DrawMultiBattle = 1;
+            multi.DrawMultiCreating = 1;
+            multi.DrawMultiMystic = 1;
+            multi.DrawMultiPhysical = 1;
+            State.Divinity = 0;
+            foreach (Creation creation in State.AllCreations)
+            {
+                creation.count = 0;
+                creation.GodToDefeat.IsDefeated = false;
+            }
+
+            foreach (Monument monument in State.AllMonuments)
+            {
+                monument.Level = 0;
+                monument.Upgrade.Level = 0;
+                monument.CurrentDuration = 0;
+            }
+
+            foreach (Might might in State.AllMights)
+            {
+                might.Level = 0;
+            }
+
+            foreach (Training training in State.AllTrainings)
+            {
+                training.Level = 0;
+                training.CurrentDuration = 0;
+            }
+
+            foreach (Skill skill in State.AllSkills)
+            {
+                skill.Level = 0;
+                skill.CurrentDuration = 0;
+            }
+
+            foreach (Fight fight in State.AllFights)
+            {
+                fight.Level = 0;
+                fight.CurrentDuration = 0;
+            }
+
+            State.PrinnyBaal.Level = 1;
+            State.RemoveAllClones(false);
+            State.Clones.Count = State.Clones.MaxShadowClones;
+            State.Clones.MaxShadowClonesRebirth = 0;
+            stats.TotalRebirths++;
+            State.RTI.Rebirth(State, State.Statistic.TimePlayedSinceRebirth / 60000);
             State.Statistic.TimePlayedSinceRebirth = 0;
         }
 

@@ -44,7 +44,6 @@ namespace Assets.Scripts.Data
         /// </summary>
         public static bool IsDayChallenge(ChallengeType type)
         {
-            // DMC is listed twice; the duplicate does not change the result.
             return type == ChallengeType.DBC ||
                    type == ChallengeType.DUC ||
                    type == ChallengeType.DPC ||
@@ -52,7 +51,7 @@ namespace Assets.Scripts.Data
                    type == ChallengeType.DNDC ||
                    type == ChallengeType.DNRC ||
                    type == ChallengeType.DGPC ||
-                   type == ChallengeType.DMC ||
+                   type == ChallengeType.DMVC ||
                    type == ChallengeType.DEBC ||
                    type == ChallengeType.RTI;
         }
@@ -80,15 +79,15 @@ namespace Assets.Scripts.Data
         /// <summary>
         /// Static values are shared by every Challenge instance rather than stored per challenge.
         /// </summary>
-        public static CDouble UUC;
-        public static CDouble PMC;
-        public static CDouble NDC;
-        public static CDouble OKC;
-        public static CDouble DRC;
-        public static CDouble CBC;
-        public static CDouble GSC;
-        public static CDouble AAC;
-        public static CDouble CPC;
+        public static CDouble UUC = 0;
+        public static CDouble PMC = 0;
+        public static CDouble NDC = 0;
+        public static CDouble OKC = 0;
+        public static CDouble DRC = 0;
+        public static CDouble CBC = 0;
+        public static CDouble GSC = 0;
+        public static CDouble AAC = 0;
+        public static CDouble CPC = 0;
         public static bool HasFinishedAllAchievements;
 
         public static CDouble OverFlowPoints;

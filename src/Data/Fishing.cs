@@ -406,7 +406,7 @@ namespace Assets.Scripts.Data {
 
         /// <summary>
         /// When increaseCount is false the catch only counts toward TotalCaught; a seller pet turns
-        /// it into fish power instead. A first catch records 1 whatever count is.
+        /// it into fish power instead.
         /// </summary>
         private void AddNewFish(Fish fish, bool increaseCount, double count = 1) {
             LastCaughtFish = fish;
@@ -419,9 +419,9 @@ namespace Assets.Scripts.Data {
             }
             else {
                 if (increaseCount) {
-                    fish.Count = 1;
+                    fish.Count = count;
                 }
-                fish.TotalCaught = 1;
+                fish.TotalCaught = count;
                 Fish.Add(fish);
             }
         }

@@ -107,17 +107,88 @@ namespace Assets.Scripts.Data
             Multiplier.UpdatePetMultis(this, false);
             PetDungeonUi.Instance.Init(this);
             PetUi.Instance.Init(this);
+            if (SpaceDim.Elements.Count == 0)
+            {
+                SpaceDim.Init();
+            }
+            if (Multiverse.Elements.Count == 0)
+            {
+                Multiverse.Elements = MultiverseElement.Initial();
+            }
+            RTI.Init();
+            RTI.SetPetMultis(this);
+            RTI.SetMultis(this);
+            SpaceDim.Elements.ForEach(x => x.Init(SpaceDim, this));
+            SpaceDim.SetIdleClones(this);
+            Multiverse.Init(this);
+            Ubv4Ui.Instance.Init(this);
+            SpaceDimUi.Instance.Init();
+            RtiUi.Instance.Init();
+            MultiverseUi.Instance.Init();
+            Village.Init();
+            Village.Init(this);
+            Village.Dojo.Init(this);
+            Village.StrategyRoom.Init(this);
+            Village.Tavern.InitBaseQuests();
+            Village.Tavern.InitSpecialQuests(this);
+            Village.Tavern.Init();
+            Village.Tavern.SetPetsInUse(this);
+            PetVillageUi.Instance.Init(this);
+            Fishing.InitStats(this);
+            EventGame.Init();
+            EventUi.Instance.Init(this);
+            MainUi.InitPurchases();
+            EventGameUi.Instance.Init();
+            PetCardUi.Instance.Init(this);
+            Challenge.SetUCCReward(this);
+            OverflowBoost.SetUCCBonus(this);
+            OverflowBoost.SetCPBonusUnicorn(Ext.AllPets.First(x => x.TypeEnum == PetType.Unicorn));
+            Ext.MileStones.Init(this);
         }
 
         /// <summary>
-        /// Advances every time-driven part of the game by ms milliseconds.
+        /// Advances every time-driven part of the game by ms milliseconds. Offline time is fished
+        /// by Fishing.OfflineCalc instead.
         /// </summary>
-        public void UpdateDuration(long ms)
+        public void UpdateDuration(long ms, bool offline = false)
         {
             Statistic.TimePlayedSinceRebirth += ms;
+            Challenge.CheckFinished(this, ms);
             PremiumBoni.UpdateDuration(ms, GameSettings);
             Ext.UpdateDuration(ms);
+            EventGame.UpdateDuration(ms, this);
+            SpaceDim.UpdateDuration(this, ms);
+            RTI.UpdateDuration(this, ms);
+            UBV4Battle.UpdateDuration(this, ms);
+            Multiverse.UpdateDuration(ms);
+            Adventure.UpdateDuration(ms, this);
+            Statistic.BlackHoleGPTimer += ms;
+            while (Statistic.BlackHoleGPTimer >= 3600000)
+            {
+                Statistic.BlackHoleGPTimer -= 3600000;
+                SpaceDim.AddHourlyBaalPower(this);
+                Multiverse.AddHourlyGains(this);
+            }
+            Crafting.UpdateCraftings(this, ms);
+            if (!offline)
+            {
+                Fishing.UpdateDuration(ms);
+            }
+            Village.UpdateDuration(ms);
+            Village.Tavern.UpdateDuration(this, ms);
+            villageMs += ms;
+            if (villageMs > 5000)
+            {
+                Village.Dojo.UpdateDuration(this, villageMs);
+                Village.StrategyRoom.UpdateDuration(this, villageMs);
+                villageMs = 0;
+            }
         }
+
+        /// <summary>
+        /// Time gathered for the dojo and the strategy room, which give exp only for more than 5 s at once.
+        /// </summary>
+        private long villageMs;
 
         public string Serialize()
         {
@@ -155,6 +226,15 @@ namespace Assets.Scripts.Data
             sb.AppendValue("ae", ClassExpSinceRebirth.Serialize());
             sb.AppendValue("af", CreatingSpeedBoniDuration.Serialize());
             sb.AppendValue("ag", IsCrystalFactoryAvailable);
+            sb.AppendValue("s11a", SpaceDim.Serialize());
+            sb.AppendValue("s11b", RTI.Serialize());
+            sb.AppendValue("s12a", UBV4Battle.Serialize());
+            sb.AppendValue("s12b", Multiverse.Serialize());
+            sb.AppendValue("s5a", Village.Serialize());
+            sb.AppendValue("s6a", Fishing.Serialize());
+            sb.AppendValue("s9a", EventGame.Serialize());
+            sb.AppendValue("s8a", OverflowBoost.Serialize());
+            sb.AppendValue("s7a", Adventure.Serialize());
             return sb.ToString().ToBase64("GameState");
         }
 
@@ -194,6 +274,42 @@ namespace Assets.Scripts.Data
             ClassExpSinceRebirth = parts.getCDoubleFromParts("ae");
             CreatingSpeedBoniDuration = parts.getCDoubleFromParts("af");
             IsCrystalFactoryAvailable = parts.getBoolFromParts("ag");
+            if (parts.getStringFromParts("s11a") != "")
+            {
+                SpaceDim = new SpaceDim(parts.getStringFromParts("s11a"));
+            }
+            if (parts.getStringFromParts("s11b") != "")
+            {
+                RTI = new RTIBonuses(parts.getStringFromParts("s11b"));
+            }
+            if (parts.getStringFromParts("s12a") != "")
+            {
+                UBV4Battle = new BattleUBV4(parts.getStringFromParts("s12a"));
+            }
+            if (parts.getStringFromParts("s12b") != "")
+            {
+                Multiverse = new Multiverse(parts.getStringFromParts("s12b"));
+            }
+            if (parts.getStringFromParts("s5a") != "")
+            {
+                Village = new Village(parts.getStringFromParts("s5a"));
+            }
+            if (parts.getStringFromParts("s6a") != "")
+            {
+                Fishing = new Fishing(parts.getStringFromParts("s6a"));
+            }
+            if (parts.getStringFromParts("s9a") != "")
+            {
+                EventGame = new EventGame(parts.getStringFromParts("s9a"));
+            }
+            if (parts.getStringFromParts("s8a") != "")
+            {
+                OverflowBoost = new OverflowBoosts(parts.getStringFromParts("s8a"));
+            }
+            if (parts.getStringFromParts("s7a") != "")
+            {
+                Adventure = new Adventure(parts.getStringFromParts("s7a"));
+            }
         }
 
         /// <summary>
@@ -430,13 +546,13 @@ namespace Assets.Scripts.Data
         }
 
         /// <summary>
-        /// Puts the clones on the RTI elements, in parts as their spread ratios say (all the same
-        /// when no ratio is set).
+        /// Puts the clones (at most the clones to use) on the RTI elements whose NextAt is not
+        /// reached, in parts as their spread ratios say (all the same when no ratio is set).
         /// </summary>
         public void SpreadClonesRTI(CDouble clones)
         {
-            List<int> ratios = RTI.Elements.Select(x => x.SpreadRatio).ToList();
-            List<CDouble> parts = SplitByRatio(clones, ratios);
+            List<int> ratios = RTI.Elements.Select(x => x.NextAt != 0 && x.NextAt <= x.LevelTemp ? -1 : x.SpreadRatio).ToList();
+            List<CDouble> parts = SplitByRatio(clones < GameSettings.ClonesToAddCount ? clones : GameSettings.ClonesToAddCount, ratios);
             for (int i = 0; i < RTI.Elements.Count; i++)
             {
                 RTI.Elements[i].AddCloneCount(parts[i]);
@@ -444,16 +560,17 @@ namespace Assets.Scripts.Data
         }
 
         /// <summary>
-        /// Puts the clones on the multiverse and its elements, in parts as their spread
-        /// ratios say (all the same when no ratio is set).
+        /// Puts the clones (at most the clones to use) on the multiverse and its elements (shown
+        /// after an UOC) whose NextAt is not reached, in parts as their spread ratios say (all the
+        /// same when no ratio is set).
         /// </summary>
         public void SpreadClonesMultiverse(CDouble clones)
         {
             List<TrainingBase> targets = new List<TrainingBase> { Multiverse };
             targets.AddRange(Multiverse.Elements);
-            List<int> ratios = new List<int> { Multiverse.SpreadRatio };
-            ratios.AddRange(Multiverse.Elements.Select(x => x.SpreadRatio));
-            List<CDouble> parts = SplitByRatio(clones, ratios);
+            List<int> ratios = new List<int> { Multiverse.NextAt != 0 && Multiverse.NextAt <= Multiverse.Level ? -1 : Multiverse.SpreadRatio };
+            ratios.AddRange(Multiverse.Elements.Select(x => Statistic.UOCsFinished == 0 || x.NextAt != 0 && x.NextAt <= x.Level ? -1 : x.SpreadRatio));
+            List<CDouble> parts = SplitByRatio(clones < GameSettings.ClonesToAddCount ? clones : GameSettings.ClonesToAddCount, ratios);
             for (int i = 0; i < targets.Count; i++)
             {
                 targets[i].AddCloneCount(parts[i]);
@@ -464,7 +581,7 @@ namespace Assets.Scripts.Data
         {
             if (ratios.All(x => x <= 0))
             {
-                ratios = ratios.Select(x => 1).ToList();
+                ratios = ratios.Select(x => x < 0 ? x : 1).ToList();
             }
 
             int total = ratios.Where(x => x > 0).Sum();

@@ -398,12 +398,22 @@ namespace Assets.Scripts.Data
             Dungeon.Name = Name;
             Dungeon.pet = this;
             Dungeon.Class.Init(TypeEnum, this, state);
+            SetEvoCost();
             if (state != null)
             {
                 Dungeon.Init(state, this);
                 SetCraftingExpPerHour(state);
             }
             SetDungeonDescription();
+        }
+
+        /// <summary>
+        /// The items evolving and changing the class cost: 10 and 20 of the class's cost item.
+        /// </summary>
+        public void SetEvoCost()
+        {
+            Dungeon.Class.NeededItemsForEvo = new Item(Dungeon.Class.NeededItemsForEvo.Type) { Count = 10 };
+            Dungeon.Class.NeededItemsForClassChange = new Item(Dungeon.Class.NeededItemsForClassChange.Type) { Count = 20 };
         }
 
         /// <summary>

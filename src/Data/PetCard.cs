@@ -69,6 +69,7 @@ namespace Assets.Scripts.Data
 
             Type = (PetType)Helper.Conv.getIntFromParts(parts, "a");
             IsInDeck = Helper.Conv.getBoolFromParts(parts, "b");
+            Init();
         }
 
         /// <summary>
@@ -87,6 +88,36 @@ namespace Assets.Scripts.Data
                 return Dungeons.Elements.Water;
 
             return Dungeons.Elements.Neutral;
+        }
+
+        /// <summary>
+        /// Fills AllCards from the cards table, one row per pet type: the pet, Left, Top, Right,
+        /// Bottom and the element.
+        /// </summary>
+        public static void InitAllCards()
+        {
+            AllCards = new List<PetCard>();
+            TextAsset data = Resources.Load("pet_cards") as TextAsset;
+            string[] lines = data.text.Replace("\r", "").Split('\n');
+            // The first line is the header.
+            foreach (string line in lines.Skip(1))
+            {
+                string[] values = line.Split('\t');
+                if (string.IsNullOrEmpty(values[0]))
+                {
+                    continue;
+                }
+
+                AllCards.Add(new PetCard
+                {
+                    Type = (PetType)Enum.Parse(typeof(PetType), values[0]),
+                    Left = int.Parse(values[1]),
+                    Top = int.Parse(values[2]),
+                    Right = int.Parse(values[3]),
+                    Bottom = int.Parse(values[4]),
+                    Element = (Dungeons.Elements)Enum.Parse(typeof(Dungeons.Elements), values[5])
+                });
+            }
         }
 
         public static List<PetCard> Initial()

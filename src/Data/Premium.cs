@@ -209,8 +209,9 @@ namespace Assets.Scripts.Data
         }
 
         /// <summary>
-        /// The daily free draw: one lucky draw, the daily draw and ad counts start again, and the
-        /// next free draw is ready in a day.
+        /// The daily free draw: one lucky draw, the daily draw, ad, trade, bash, couple and
+        /// sacrifice limits start again, the tavern offers new quests, and the next free draw is
+        /// ready in a day.
         /// </summary>
         public void GetFreeLuckyDraw()
         {
@@ -224,6 +225,13 @@ namespace Assets.Scripts.Data
             DrawsUsedSinceFreeDraw = 0;
             TimeForNextLuckyDraw = OneDay;
             App.State.Ext.AdsWatched = 0;
+            App.State.Statistic.CanBashPignata = true;
+            App.State.Statistic.HasMadeCouple = false;
+            App.State.Statistic.HasSacrificedCrystals = false;
+            App.State.Statistic.NothingsTradedToday = 0;
+            App.State.Statistic.CardTradingPointsSpentToday = 0;
+            App.State.Village.Tavern.QuestsUpdated = false;
+            App.State.Village.Tavern.UpdateQuests();
             GuiBase.ShowToast("You received your free lucky draw!");
         }
 
@@ -418,9 +426,21 @@ namespace Assets.Scripts.Data
             return added;
         }
 
+        /// <summary>
+        /// The bought teams plus the slots bought with gems and with infinity points.
+        /// </summary>
         public CDouble TotalMaxPetTeams(GameState state)
         {
-            return MaxPetTeams;
+            CDouble teams = MaxPetTeams;
+            if (state.Ext.GemExtraSlot)
+            {
+                teams += 1;
+            }
+            if (state.Ext.InfinityPartsSlot)
+            {
+                teams += 1;
+            }
+            return teams;
         }
 
         /// <summary>

@@ -384,6 +384,30 @@ namespace Assets.Scripts.Data
 			}
 		}
 
+		/// <summary>
+		/// Levels the elements by their clones and keeps the multipliers current: after a level
+		/// up, while the base multiplier ramps up, and each new day for the decay after 7 days.
+		/// </summary>
+		public void UpdateDuration(GameState state, long ms)
+		{
+			bool levelled = false;
+			foreach (RtiElement ele in Elements)
+			{
+				if (ele.UpdateDuration(state, ms))
+					levelled = true;
+			}
+
+			SetRebirthLevelPercent(state);
+			int day = (int) (state.Statistic.TimePlayedSinceRebirth / (1000 * 60 * 60 * 24));
+			if (levelled || day != multisDay)
+			{
+				multisDay = day;
+				SetMultis(state);
+			}
+		}
+
+		private int multisDay;
+
 		public void Rebirth(GameState state, CDouble timeInMinutes)
 		{
 			// The percent must be set before the temporary levels are cleared, because it scales

@@ -245,6 +245,48 @@ namespace Assets.Scripts.Data
 			ShouldUpdateText = true;
 		}
 
+		/// <summary>
+		/// Each clone adds ms of progress; a level takes DurationInMS(1) of it (more each level, up
+		/// to NextAt). An element at its NextAt first hands its clones on to the next element whose
+		/// NextAt is not reached, or back to the idle ones. Returns whether the levels changed.
+		/// </summary>
+		public bool UpdateDuration(GameState state, long ms)
+		{
+			if (ShadowCloneCount <= 0)
+				return false;
+
+			if (NextAt > 0 && LevelTemp >= NextAt)
+			{
+				CDouble clones = ShadowCloneCount;
+				RemoveCloneCount(clones);
+				RtiElement next = this;
+				do
+				{
+					RTIBonusTypes type = next.Type + 1;
+					next = state.RTI.Elements.Find(x => x.Type == type);
+				}
+				while (next != null && next.NextAt != 0 && next.NextAt <= next.LevelTemp);
+
+				next?.AddCloneCount(clones);
+				return false;
+			}
+
+			CurrentDuration += ShadowCloneCount * ms;
+			bool levelled = false;
+			while (CurrentDuration >= DurationInMS(1, state) && (NextAt <= 0 || LevelTemp < NextAt))
+			{
+				CurrentDuration -= DurationInMS(1, state);
+				LevelTemp++;
+				levelled = true;
+			}
+
+			if (NextAt > 0 && LevelTemp >= NextAt)
+				CurrentDuration = 0;
+			if (levelled)
+				ShouldUpdateText = true;
+			return levelled;
+		}
+
 		public double getPercent()
 		{
 			return (CurrentDuration / DurationInMS(1, App.State)).Value;

@@ -127,6 +127,32 @@ namespace Assets.Scripts.Data
             return baseDuration1 / baseDuration2;
         }
 
+        /// <summary>
+        /// Levels every track by its light clones.
+        /// </summary>
+        public void UpdateDuration(GameState state, long ms)
+        {
+            foreach (var element in Elements)
+            {
+                element.UpdateDuration(this, state, ms);
+            }
+        }
+
+        /// <summary>
+        /// The hourly Baal Power: the whole part of BaalPowerPerHour, and one more by the chance
+        /// of its rest (so below 1 it is only a chance).
+        /// </summary>
+        public void AddHourlyBaalPower(GameState state)
+        {
+            var baalPower = BaalPowerPerHour.Floored;
+            if (Random.Range(0f, 1f) < (BaalPowerPerHour - baalPower).Double)
+            {
+                baalPower += 1;
+            }
+
+            state.HomePlanet.BaalPower += baalPower;
+        }
+
         public void SetIdleClones(GameState state)
         {
             IdleClones = LightClones;

@@ -428,6 +428,55 @@ namespace Assets.Scripts.Data
         }
 
         /// <summary>
+        /// Each light clone adds ms of progress; every TotalDuration of progress is one level (up
+        /// to NextAt). A track at its NextAt first hands its clones on to the next track whose
+        /// NextAt is not reached, or back to the idle ones. Nothing moves while an UBV4 fight uses
+        /// all light clones.
+        /// </summary>
+        public void UpdateDuration(SpaceDim spaceDim, GameState state, long ms)
+        {
+            if (LightClones <= 0 || state.UBV4Battle.CurrentDuration > 10 && !state.GameSettings.UBV4ManualLightClones &&
+                !state.UBV4Battle.AllBeaten)
+            {
+                return;
+            }
+
+            if (NextAt > 0 && Level >= NextAt)
+            {
+                var clones = LightClones;
+                RemoveClones(state, clones);
+                var next = this;
+                do
+                {
+                    next = spaceDim.Elements.Find(x => next.IsNextType(x));
+                }
+                while (next != null && (next.NextAt != 0 && next.NextAt <= next.Level || !next.IsUnlocked(state)));
+
+                next?.AddClones(state, clones);
+                ShouldUpdateText = true;
+                return;
+            }
+
+            CurrentDuration += LightClones * ms;
+            var levels = (CurrentDuration / TotalDuration).Floored;
+            if (levels <= 0)
+            {
+                return;
+            }
+
+            CurrentDuration -= levels * TotalDuration;
+            if (NextAt > Level && levels > NextAt - Level)
+            {
+                levels = NextAt - Level;
+                CurrentDuration = 0;
+            }
+
+            Level += levels;
+            spaceDim.TotalLevels += levels;
+            Init(spaceDim, state);
+        }
+
+        /// <summary>
         /// Counts below zero are ignored. The count is capped at the idle clones, recomputed first
         /// so assignment can never go above the total.
         /// </summary>

@@ -11,16 +11,17 @@ namespace Assets.Scripts.Data
         private static long eventEnd;
 
         /// <summary>
-        /// Time left to spend the currency of an event that has ended, in ms.
+        /// Time left to spend the currency of an event that has ended, in ms: the 7 days after its
+        /// end; 0 while it runs or when none was announced, negative once the 7 days are over.
         /// </summary>
-        public static long TimeTillEventRemoved;
+        public static long TimeTillEventRemoved => serverEvent == Events.None || TimeLeftForEvent > 0 ? 0 : eventEnd + 7 * 24 * 3600000L - CurrentTimeMillis();
 
         public static Events CurrentEvent => TimeLeftForEvent > 0 ? serverEvent : Events.None;
 
         /// <summary>
-        /// In seconds.
+        /// In seconds; negative once the event is over.
         /// </summary>
-        public static long TimeLeftForEvent => Math.Max(0, (eventEnd - CurrentTimeMillis()) / 1000);
+        public static long TimeLeftForEvent => (eventEnd - CurrentTimeMillis()) / 1000;
 
         public static long CurrentTimeMillis()
         {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Data;
+using Assets.Scripts.Gui;
 using Assets.Scripts.Helper;
 
 namespace Assets.Scripts.Dungeons
@@ -310,19 +311,60 @@ namespace Assets.Scripts.Dungeons
             {
                 crafter.IsCrafting = false;
                 if (!isAuto)
-                {
-                    List<Crafting> queue = crafter.GetEquipQueue(state);
-                    if (queue.Count > 0)
-                    {
-                        Crafting nextFromQueue = queue[0];
-                        state.Ext.CraftingsInQueue.Remove(nextFromQueue);
-                        nextFromQueue.Init(state);
-                        nextFromQueue.AutoStartNewCrafting(state, 0, crafter, nextFromQueue.Equip, true);
-                    }
-                }
+                    StartNextInQueue(state, crafter, 0);
             }
             state.CheckEquipsInCrafting();
             return result;
+        }
+
+        /// <summary>
+        /// The crafting tick: advances every running job by ms. A finished auto upgrade, reforge
+        /// or enchant goes on with its next step, and its equip goes back on Owner when it does
+        /// not. A job that sets Remove leaves the list and its crafter's queue moves on. Other
+        /// finished jobs wait for "Finish".
+        /// </summary>
+        public static void UpdateCraftings(GameState state, long ms)
+        {
+            foreach (Crafting crafting in state.Ext.CraftingsInWork.ToList())
+            {
+                Pet crafter = state.Ext.AllPets.FirstOrDefault(x => x.TypeEnum == crafting.Crafter);
+                if (crafter == null)
+                    continue;
+                CDouble rest = crafting.UpdateDuration(state, ms);
+                if (rest >= 0)
+                {
+                    // Remove is set only when the step was finished and taken off the list.
+                    crafting.AutoStartNextUpgradeEnchant(state);
+                    if (crafting.Remove && !crafting.Equip.IsInCrafting && crafting.Owner != PetType.None)
+                    {
+                        Pet owner = state.Ext.AllPets.FirstOrDefault(x => x.TypeEnum == crafting.Owner);
+                        owner?.Dungeon.SetEquip(state, owner, crafting.Equip, true, true, 1);
+                    }
+                }
+                if (!string.IsNullOrEmpty(crafting.OfflineDescription))
+                    GuiBase.ShowToast(crafting.OfflineDescription);
+                if (crafting.Remove && state.Ext.CraftingsInWork.Remove(crafting))
+                {
+                    crafter.IsCrafting = state.Ext.CraftingsInWork.Any(x => x.Crafter == crafter.TypeEnum);
+                    if (!crafter.IsCrafting)
+                        StartNextInQueue(state, crafter, 0);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Starts the head of the crafter's queue; its materials were paid when it was queued.
+        /// </summary>
+        private static void StartNextInQueue(GameState state, Pet crafter, CDouble restTime)
+        {
+            List<Crafting> queue = crafter.GetEquipQueue(state);
+            if (queue.Count > 0)
+            {
+                Crafting nextFromQueue = queue[0];
+                state.Ext.CraftingsInQueue.Remove(nextFromQueue);
+                nextFromQueue.Init(state);
+                nextFromQueue.AutoStartNewCrafting(state, restTime, crafter, nextFromQueue.Equip, true);
+            }
         }
 
         /// <summary>

@@ -29,8 +29,8 @@ namespace Assets.Scripts.Dungeons
         /// Index 0 is the "All" filter; the element tabs follow in this order, with a final
         /// "Un-\nused" tab that the forge list omits.
         /// </summary>
-        private string[] ElementStrings = { "All", "<color="+Colors.FireString+">Fire</color>", "<color=" + Colors.WaterString + ">Water</color>", "<color=" + Colors.WindString + ">Wind</color>", "<color=" + Colors.EarthString + ">Earth</color>", "<color=" + Colors.NeutralString + ">Neutral</color>", "Un-\nused" };
-        private string[] ElementStringsForge = { "All", "<color=" + Colors.FireString + ">Fire</color>", "<color=" + Colors.WaterString + ">Water</color>", "<color=" + Colors.WindString + ">Wind</color>", "<color=" + Colors.EarthString + ">Earth</color>", "<color=" + Colors.NeutralString + ">Neutral</color>" };
+        private string[] ElementStrings = { "All", "<color=" + Colors.NeutralString + ">Neutral</color>", "<color=" + Colors.WaterString + ">Water</color>", "<color="+Colors.FireString+">Fire</color>", "<color=" + Colors.WindString + ">Wind</color>", "<color=" + Colors.EarthString + ">Earth</color>", "Un-\nused" };
+        private string[] ElementStringsForge = { "All", "<color=" + Colors.NeutralString + ">Neutral</color>", "<color=" + Colors.WaterString + ">Water</color>", "<color=" + Colors.FireString + ">Fire</color>", "<color=" + Colors.WindString + ">Wind</color>", "<color=" + Colors.EarthString + ">Earth</color>" };
 
         private List<PetEquip> EquipToShow = new List<PetEquip>();
         private List<PetEquip> AllEquip = new List<PetEquip>();

@@ -767,9 +767,9 @@ namespace Assets.Scripts.Dungeons
                 GUI.Label(new Rect(Width(marginLeft + 30), top + 30, Width(15), Height(15)),
                     new GUIContent(GetElementImage(pet.Dungeon.Element, false)));
                 GUI.Label(new Rect(Width(marginLeft - 10), top + Height(5), Width(15), Height(15)),
-                    new GUIContent(pet.Dungeon.Weapon.Image, pet.Dungeon.Weapon.NameWithSpecialDesc(true, EquipSlot.Accessory)));
+                    new GUIContent(pet.Dungeon.Weapon.Image, pet.Dungeon.Weapon.NameWithSpecialDesc(true, EquipSlot.Weapon)));
                 GUI.Label(new Rect(Width(marginLeft - 10), top + Height(17), Width(15), Height(15)),
-                    new GUIContent(pet.Dungeon.Armor.Image, pet.Dungeon.Armor.NameWithSpecialDesc(true, EquipSlot.Accessory)));
+                    new GUIContent(pet.Dungeon.Armor.Image, pet.Dungeon.Armor.NameWithSpecialDesc(true, EquipSlot.Armor)));
                 GUI.Label(new Rect(Width(marginLeft - 10), top + Height(29), Width(15), Height(15)),
                     new GUIContent(pet.Dungeon.Accessory.Image, pet.Dungeon.Accessory.NameWithSpecialDesc(true, EquipSlot.Accessory)));
 

@@ -293,7 +293,7 @@ namespace Assets.Scripts.Dungeons
 								}
 								else if (j == 14)
 								{
-									dungeonMonster.Stats.Aliment = (Aliments)Enum.Parse(typeof(Aliments), text2, true);
+									dungeonMonster.Stats.StatusAttack = (Aliments)Enum.Parse(typeof(Aliments), text2, true);
 								}
 								else if (j == 15)
 								{

@@ -476,6 +476,7 @@ namespace Assets.Scripts.Dungeons
 
 		public void InitPets(GameState state)
 		{
+			PartyId = state.Ext.DungeonParties.IndexOf(this) + 1;
 			Pets = new List<Pet>();
 			foreach (PetType id in PetIds)
 			{

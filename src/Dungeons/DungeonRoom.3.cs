@@ -1095,7 +1095,7 @@ namespace Assets.Scripts.Dungeons
 
             if (target.Ability == SpecialAbility.DamageReflect && attacker.CurrentHP > 0)
             {
-                CDouble reflected = damage * 0.1;
+                CDouble reflected = Check.MinMax(damage * 0.5, 0, target.MaxHP);
                 attacker.ReceiveDamage(RoomNumber, Depth, reflected);
                 log.Append(P + target.Name + " reflected " + reflected.GuiText + " damage to " + attacker.Name + ".\n");
             }

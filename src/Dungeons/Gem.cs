@@ -171,6 +171,7 @@ namespace Assets.Scripts.Dungeons
                 return false;
             }
 
+            this.Count -= gemsToUse;
             this.Count.Round();
 
             // add new gem

@@ -469,10 +469,8 @@ namespace Assets.Scripts.Gui
                 if (CandiesReceived > 0)
                 {
                     GUI.Label(new Rect(Width(360), Height(marginTop - 10), Width(240), Height(30)), "You received: " + CandiesReceived.GuiText);
-                    // The displayed total adds this run's reward on top of the stored total, which
-                    // EndGame has already increased, so it shows the reward twice after an event
-                    // payout.
-                    GUI.Label(new Rect(Width(360), Height(marginTop + 15), Width(300), Height(30)), "Total from event: " + (App.State.Statistic.CurrencyFromMinigame + CandiesReceived).GuiText + " / 2000");
+                    // EndGame has already added this run's reward to the stored total.
+                    GUI.Label(new Rect(Width(360), Height(marginTop + 15), Width(300), Height(30)), "Total from event: " + App.State.Statistic.CurrencyFromMinigame.GuiText + " / 2000");
                     GUI.Label(new Rect(Width(520), Height(marginTop - 10), Width(240), Height(30)), EventUi.Instance.CurrencyImage);
                     marginTop += 35;
                 }
@@ -1408,6 +1406,19 @@ namespace Assets.Scripts.Gui
 
             GameIsRunning = false;
 
+        }
+
+        /// <summary>
+        /// Leaves the game: a running game ends; EndGame has banked what it earned.
+        /// </summary>
+        public void Close()
+        {
+            if (GameIsRunning)
+            {
+                EndGame();
+            }
+
+            IsShown = false;
         }
 
         /// <summary>

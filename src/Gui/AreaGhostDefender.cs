@@ -153,7 +153,7 @@ namespace Assets.Scripts.Gui
                 {
                     GUI.Label(new Rect(Width(360), Height(350), Width(240), Height(30)), "You received: " + CandiesReceived.GuiText);
                     // This total includes candies not yet collected, which are only added to the
-                    // save on the next Start.
+                    // save on the next Start or by Close.
                     GUI.Label(new Rect(Width(360), Height(380), Width(300), Height(30)), "Total from event: " + (App.State.Statistic.CurrencyFromMinigame + CandiesReceived).GuiText + " / 2000");
                     GUI.Label(new Rect(Width(520), Height(350), Width(240), Height(30)), EventUi.Instance.CurrencyImage);
 
@@ -446,6 +446,28 @@ namespace Assets.Scripts.Gui
             }
 
             isFlying = false;
+        }
+
+        /// <summary>
+        /// Leaves the game: a running game ends, and the candies it earned are banked as Start
+        /// banks them.
+        /// </summary>
+        public void Close()
+        {
+            if (isFlying)
+            {
+                EndGame();
+            }
+
+            if (CandiesReceived > 0)
+            {
+                App.State.Statistic.CurrencyFromMinigame += CandiesReceived;
+                App.State.Statistic.EvenItems += CandiesReceived;
+                App.State.Statistic.EvenItemsTotal += CandiesReceived;
+                CandiesReceived = 0;
+            }
+
+            IsShown = false;
         }
 
         public void CheckFingerTouch()

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Data;
+using Assets.Scripts.Helper;
 using UnityEngine;
 
 namespace Assets.Scripts.Gui
@@ -26,6 +27,43 @@ namespace Assets.Scripts.Gui
         {
             Instance.Challenges = new List<Challenge>();
             Instance.LastChallengeType = -1;
+        }
+
+        /// <summary>
+        /// The challenges page of the menu: the running challenge (or UCC) with the time since it
+        /// started and a button to cancel it, then the challenges. "X" closes the page.
+        /// </summary>
+        public void ShowPage()
+        {
+            isOpen = true;
+            Statistic stats = App.State.Statistic;
+            if (stats.HasStartedUCC)
+            {
+                GUI.Label(new Rect(Width(10), Height(45), Width(270), Height(50)),
+                    "Ultimate Challenge Challenge since " + stats.TimeAfterUCCChallengeStartedNew.MsToGuiText());
+            }
+
+            if (stats.Challenge != ChallengeType.None)
+            {
+                string hardMode = stats.HardMode != HardModeType.None ? "HM " : "";
+                GUI.Label(new Rect(Width(10), Height(95), Width(270), Height(75)), "Running: " + hardMode +
+                    new Challenge(stats.Challenge, App.State).Name + "\nSince: " + stats.TimeAfterChallengeStarted.MsToGuiText());
+                if (GUI.Button(new Rect(Width(10), Height(175), Width(200), Height(30)), "Cancel Challenge"))
+                {
+                    ShowDialog("Cancel challenge", "Do you really want to cancel your challenge? You won't get its reward.",
+                        () =>
+                        {
+                            App.State.Statistic.CancelChallenge(true);
+                            Init();
+                        });
+                }
+            }
+
+            Show(new GUIStyle(GUI.skin.label));
+            if (!isOpen)
+            {
+                MainUi.CurrentPage = MainUi.Pages.None;
+            }
         }
 
         private int marginTop = 35;
@@ -686,21 +724,11 @@ new GUIContent("PGC Challenge Perks"));
                         return;
                     }
 
-                    if (challenge.Type == ChallengeType.GGC)
-                    {
-                        App.State.InitGGCSteals();
-                    }
-
                     // The rest of this block only prepares MainUi to show the rebirth dialog; the
-                    // challenge itself is not started here.
-                    App.State.Statistic.LastMultiverseLevels = new List<int>();
-
+                    // challenge itself is started by Challenge.Start once it is confirmed.
                     MainUi.Instance.HigherCrystalPossible = App.State.CheckIfCrystalsCanBeImproved();
                     MainUi.Instance.ChallengeToStart = challenge;
                     MainUi.Instance.ShouldShowRebirthDialog = true;
-                    Challenge.OverFlowPoints = 0;
-                    App.State.Statistic.GrowthSinceTGC = 0;
-
                 }
             }
             else

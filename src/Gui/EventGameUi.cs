@@ -42,7 +42,7 @@ namespace Assets.Scripts.Gui
                 return;
             }
 
-			string endInText = "The event will end in " + Conv.MsToGuiText(UpdateStats.TimeLeftForEvent);
+			string endInText = "The event will end in " + Conv.MsToGuiText(UpdateStats.TimeLeftForEvent * 1000);
             // A negative remaining time means the event is over; the countdown text is swapped for
             // a closing message while the stats stay visible.
             if (UpdateStats.TimeLeftForEvent < 0)
@@ -230,7 +230,7 @@ namespace Assets.Scripts.Gui
 			}
 
             marginTop += 85;
-            if (GUI.Button(new Rect(Width(marginLeft), Height(marginTop), Width(120), Height(25)), new GUIContent("Upgrade Level", "Decreases the production time per cycle by 1.")))
+            if (GUI.Button(new Rect(Width(marginLeft), Height(marginTop), Width(120), Height(25)), new GUIContent("Upgrade Level", "Increases the count per cycle by 1.")))
             {
                 element.UpgradeLevel(App.State.EventGame, App.State);
                 // Only the level costs are recomputed after a level upgrade; the speed costs keep

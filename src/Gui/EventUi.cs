@@ -217,7 +217,7 @@ namespace Assets.Scripts.Gui
 			marginTop = 20;
 			if (UpdateStats.TimeLeftForEvent > 0)
 			{
-				GUI.Label(new Rect(Width(marginLeft), Height(marginTop), Width(600), Height(30)), "The event will end in " + UpdateStats.TimeLeftForEvent.MsToGuiText());
+				GUI.Label(new Rect(Width(marginLeft), Height(marginTop), Width(600), Height(30)), "The event will end in " + (UpdateStats.TimeLeftForEvent * 1000).MsToGuiText());
 				marginTop += 25;
 				GUI.Label(new Rect(Width(marginLeft), Height(marginTop), Width(600), Height(100)),
 				"While this event is active, you can generate " + CurrencyName + "s " +
@@ -248,7 +248,7 @@ namespace Assets.Scripts.Gui
 			// countdown shown is the time left minus that offset.
 			if (UpdateStats.TimeLeftForEvent > 1209600L)
 			{
-				GUI.Label(new Rect(Width(marginLeft), Height(marginTop + 50), Width(600), Height(100)), "The event will start in: " + (UpdateStats.TimeLeftForEvent - 1209600L).MsToGuiText() + "\n" +
+				GUI.Label(new Rect(Width(marginLeft), Height(marginTop + 50), Width(600), Height(100)), "The event will start in: " + ((UpdateStats.TimeLeftForEvent - 1209600L) * 1000).MsToGuiText() + "\n" +
 					"After the event starts you can make currency the Multiverse Adventure tab.");
 				// Returning here draws no trade list before the event starts.
 				return;

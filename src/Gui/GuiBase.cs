@@ -294,12 +294,27 @@ namespace Assets.Scripts.Gui
         {
             string tip = string.IsNullOrEmpty(toolTip) ? GUI.tooltip : toolTip;
             toolTip = null;
-            if (!string.IsNullOrEmpty(tip))
+            if (tip != null && tip.StartsWith("AdvEquip|"))
             {
-                GUI.Box(new Rect(Width(600), Height(430), Width(350), Height(160)), tip);
+                Adv.InventoryUi.Instance.SetEquipToShow(tip);
+                Adv.InventoryUi.Instance.CompareEquip();
+            }
+            else if (!string.IsNullOrEmpty(tip))
+            {
+                // "lowerText" splits a tooltip into its upper part and a lower part drawn beneath it.
+                string[] sections = tip.Split("lowerText");
+                GUI.Box(new Rect(Width(600), Height(350), Width(350), Height(160)), sections[0]);
+                if (sections.Length > 1)
+                {
+                    GUI.Box(new Rect(Width(600), Height(515), Width(350), Height(55)), sections[1]);
+                }
             }
 
             showToast();
+            if (FinishedEquip != null)
+            {
+                Dungeons.DungeonCraftingUi.ShowFinishedEquip();
+            }
 
             if (dialogShowing)
             {

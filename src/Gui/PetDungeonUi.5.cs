@@ -395,9 +395,13 @@ namespace Assets.Scripts.Gui
                     // StartCurrentDungeon, because CurrentDungeon may change while it starts.
                     var simDungeon = App.State.Ext.StartedDungeons.FirstOrDefault(s => s.Type == sameWay);
                     // Setting the current duration to the total makes FinishDungeon resolve the
-                    // whole run at once instead of waiting for the timer.
-                    simDungeon.CurrentDuration = simDungeon.TotalDuration;
-                    FinishDungeon(simDungeon, App.State, true);
+                    // whole run at once instead of waiting for the timer. A refused start leaves
+                    // nothing to finish.
+                    if (simDungeon != null)
+                    {
+                        simDungeon.CurrentDuration = simDungeon.TotalDuration;
+                        FinishDungeon(simDungeon, App.State, true);
+                    }
                     // Reloading restores the save taken above, and the flag below plus Init
                     // rebuild the screen from the restored state.
                     App.LoadGameState();

@@ -1308,9 +1308,8 @@ namespace Assets.Scripts.Gui
                     {
                         //recheck
                         ItemBuyCount = ItemBuyCount.MinMax(0, max);
-                        // Lower and upper bound start at the same value, so the result is just the
-                        // count times 2.
-                        cost = (ItemBuyCount * 2).MinMax(ItemBuyCount * 2, App.State.Ext.PetStones.ToInt() / 2);
+                        // The charge is just the count times 2, as the dialog showed.
+                        cost = ItemBuyCount * 2;
 
                         // The food check uses countTrade and costFood from the pass that drew this
                         // panel.

@@ -25,7 +25,7 @@ namespace Assets.Scripts.Gui
         private PetType visitedType = PetType.None;
         private List<Pet> unlockedPets = new List<Pet>();
         private Vector2 scrollPosition = Vector2.zero;
-        private readonly string[] pages = { "Pets", "Dungeons" };
+        private readonly string[] pages = { "Pets", "Dungeons", "Crafting" };
         private readonly string[] statsTypes = { "Overview", "Dungeon" };
         private readonly string[] sortOrders = { "Default", "Name", "Growth", "Level", "Class Level" };
 
@@ -46,6 +46,7 @@ namespace Assets.Scripts.Gui
             {
                 pet.Dungeon.Init(state, pet);
                 pet.SetDungeonDescription();
+                state.Ext.SetEvoDescription(pet, state);
             }
         }
 
@@ -61,6 +62,10 @@ namespace Assets.Scripts.Gui
         {
             toolbarPage = 0;
             visitedType = pet == null ? PetType.None : pet.TypeEnum;
+            if (pet != null)
+            {
+                App.State.Ext.SetEvoDescription(pet, App.State);
+            }
             ShowTrades = false;
             PetDungeonUi.Instance.CurrentView = ShownView.Normal;
         }
@@ -116,6 +121,10 @@ namespace Assets.Scripts.Gui
             if (toolbarPage == 1)
             {
                 PetDungeonUi.Instance.ShowDungeonPage(10, labelStyle);
+            }
+            else if (toolbarPage == 2)
+            {
+                Dungeons.DungeonCraftingUi.Instance.ShowArea(10, labelStyle);
             }
             else if (visited != null)
             {

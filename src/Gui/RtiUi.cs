@@ -48,6 +48,7 @@ namespace Assets.Scripts.Gui {
             // The group opened above must be closed before returning, or the IMGUI begin and end
             // calls no longer match.
             if (MainUi.Instance.ShouldShowCloneEdit) {
+                AreaCloneButtons.Show(false);
                 GUI.EndGroup();
                 return;
             }

@@ -196,11 +196,12 @@ namespace Assets.Scripts.Helper
         }
 
         /// <summary>
-        /// "1d 02:03:04" (days only when there are some); with includeMs "1d 02:03:04.567".
+        /// "1d 02:03:04" (days only when there are some); with includeMs "1d 02:03:04.567". Times
+        /// longer than a TimeSpan holds show as its longest.
         /// </summary>
         public static string MsToGuiText(this long ms, bool includeMs = false)
         {
-            TimeSpan time = TimeSpan.FromMilliseconds(Math.Max(0, ms));
+            TimeSpan time = TimeSpan.FromMilliseconds(Math.Min(Math.Max(0, ms), (long) TimeSpan.MaxValue.TotalMilliseconds));
             string clock = time.ToString(includeMs ? @"hh\:mm\:ss\.fff" : @"hh\:mm\:ss", CultureInfo.InvariantCulture);
             return time.Days > 0 ? time.Days + "d " + clock : clock;
         }

@@ -195,6 +195,32 @@ namespace Assets.Scripts.MV
             return GrowthMulti;
         }
 
+        /// <summary>
+        /// The hourly gains of the elements: god power (a rest below 1 is a chance) and base
+        /// growth for every unlocked pet.
+        /// </summary>
+        public void AddHourlyGains(GameState state)
+        {
+            CDouble gp = GPHGain(state);
+            CDouble gpWon = gp.Floored;
+            if (UnityEngine.Random.Range(0f, 1f) < (gp - gpWon).Double)
+            {
+                gpWon += 1;
+            }
+            state.PremiumBoni.GodPower += gpWon.ToInt();
+            GPSinceRebirth += gpWon;
+
+            CDouble growth = GrowthHGain(state);
+            if (growth > 0)
+            {
+                foreach (Pet pet in state.Ext.AllPets.Where(x => x.IsUnlocked))
+                {
+                    pet.AddBaseGrowth(growth / state.Ext.UnlockedPetCount());
+                }
+                GrowthSinceRebirth += growth;
+            }
+        }
+
         public CDouble RebirthBonusPercent(GameState state)
         {
             // Returns a percentage; 100 means no change once the element is unlevelled or the 48

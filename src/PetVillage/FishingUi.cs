@@ -107,9 +107,9 @@ namespace Assets.Scripts.PetVillage {
             GUI.Label(new Rect(Width(left + 200), Height(top + 310), Width(150), Height(25)), new GUIContent(fishing.FPHour.GuiText + " (" + fishing.FPHourExBait.GuiText + ")", prt2));
             CDouble baitsLast = 0;
             // Guards against dividing by zero when no baits are used, such as with the Feather
-            // Ball. The result is scaled by 3600 and passed to MsToGuiText.
+            // Ball. The hours are turned into ms for MsToGuiText.
             if (fishing.BaitsHour > 0) {
-                baitsLast = (fishing.Bait.Count / fishing.BaitsHour) * 3600;
+                baitsLast = (fishing.Bait.Count / fishing.BaitsHour) * 3600000;
             }
 
             string prt3 = "The number of baits you need per hour. The Feather Ball won't be used up, so if you use that, you will use 0, but that only works in the first two ponds.\nYour baits will last for: " + baitsLast.MsToGuiText();

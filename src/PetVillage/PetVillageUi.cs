@@ -513,7 +513,12 @@ namespace Assets.Scripts.PetVillage
             if (GUI.Button(new Rect(Width(left), Height(top), Width(100), Height(30)), new GUIContent("Clear All", "Clears the whole village back to its default layout.")))
             {
                 ShowDialog("Clear All", "Do you really want to clear the whole village layout? This is not revertable!",
-                    () => { App.State.Village.Tiles = new List<VillageTile>(); },
+                    () =>
+                    {
+                        App.State.Village.Tiles = new List<VillageTile>();
+                        App.State.Village.Init();
+                        App.State.Village.Init(App.State);
+                    },
                     () => { }, "Yes", "No", false, false);
             }
             top += 40;

@@ -602,9 +602,9 @@ namespace Assets.Scripts.PetVillage
                 {
                     foreach (Item cost in UpgradeCost)
                     {
-                        // This step depends on the check above having found each required item in
-                        // PetItems.
-                        App.State.Ext.PetItems.FirstOrDefault(x => x.Type == cost.Type).Count -= cost.Count;
+                        // An item missing from PetItems passed the check only with a cost of 0, so
+                        // there is nothing to take.
+                        App.State.Ext.PetItems.FirstOrDefault(x => x.Type == cost.Type)?.Count -= cost.Count;
                     }
                     // Marking the upgrade as paid makes Show draw the progress bar instead of the
                     // Upgrade button.

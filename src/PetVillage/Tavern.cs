@@ -189,7 +189,7 @@ namespace Assets.Scripts.PetVillage
         {
             get
             {
-                return 0;
+                return MaxLevel == 0 ? 1000 : 1000 * MaxLevel * 6;
             }
         }
 

@@ -66,11 +66,17 @@ namespace UnityEngine.Hosting
             Out.WriteLine(line);
         }
 
+        /// <summary>The middle of the last control clicked, from the bottom left; the button held down for the next frame, else -1.</summary>
+        public static Vector2 MousePosition;
+        public static int MouseDown = -1;
+
         public static void Click(RecordedControl control, bool right)
         {
             target = control;
             hovered = control;
             rightClick = right;
+            MousePosition = new Vector2(control.Rect.x + control.Rect.width / 2, ScreenHeight - (control.Rect.y + control.Rect.height / 2));
+            MouseDown = right ? 1 : 0;
         }
 
         public static void Type(RecordedControl control, string text)
@@ -106,6 +112,7 @@ namespace UnityEngine.Hosting
             Controls = frame;
             InputTaken = target == null || taken;
             target = null;
+            MouseDown = -1;
             typed = null;
             slid = null;
             rightClick = false;

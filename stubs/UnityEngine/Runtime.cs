@@ -108,6 +108,12 @@ namespace UnityEngine
         {
             return Host.HeldKeys.Contains(key);
         }
+
+        /// <summary>The mouse on the screen, from the bottom left as the engine counts.</summary>
+        public static Vector2 mousePosition => Host.MousePosition;
+
+        /// <summary>True in the frame after the Player clicked (0) or right-clicked (1) a control.</summary>
+        public static bool GetMouseButtonDown(int button) => Host.MouseDown == button;
     }
 
     public class Event

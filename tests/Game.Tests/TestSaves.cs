@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Assets.Scripts.Data;
+using Assets.Scripts.Gui;
 
 namespace Game.Tests
 {
@@ -10,6 +11,10 @@ namespace Game.Tests
         /// <summary>A new game with the first pets unlocked and grown, then whatever the test sets up, saved to GAME_DATA.</summary>
         public static GameState Make(int unlockedPets = 0, Action<GameState> setup = null)
         {
+            // Screens keep their state in statics; a test starts from the menu with no page or dialog open.
+            MainUi.CurrentPage = MainUi.Pages.None;
+            PetUi.Instance = new PetUi();
+            GuiBase.CloseDialog();
             App.Init(false);
             GameState state = App.State;
             foreach (Pet pet in state.Ext.AllPets.Take(unlockedPets))
