@@ -4,14 +4,11 @@ using Assets.Scripts.Gui;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using UnityEngine;
 
 namespace Assets.Scripts.PetVillage
 {
     public partial class Tavern
     {
-        private const string QuestTableName = "ITRTG Pet Evolutions - Quests";
-
         private static readonly Items[] MaterialsT1 = { Items.IronOre, Items.IceBlock, Items.Wood, Items.Feather, Items.HotStone };
         private static readonly Items[] MaterialsT2 = { Items.IronBar, Items.NevermeltingIce, Items.SpecialWood, Items.BoundFeathers, Items.FireStone };
         private static readonly Items[] MaterialsT3 = { Items.MagicOre, Items.MagicIce, Items.MagicWood, Items.MagicFeather, Items.MagicFireStone };
@@ -25,7 +22,7 @@ namespace Assets.Scripts.PetVillage
         /// </summary>
         public void Init()
         {
-            if (BaseQuests.Count == 0 && Resources.Load(QuestTableName) != null)
+            if (BaseQuests.Count == 0)
             {
                 InitBaseQuests();
             }
