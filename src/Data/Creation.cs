@@ -82,15 +82,4 @@ namespace Assets.Scripts.Data
             GodToDefeat = new God(parts.getStringFromParts("d"));
         }
     }
-
-    public static class CreationTypeName
-    {
-        /// <summary>
-        /// The name to show, e.g. "Universe"; a number without a name shows as that number.
-        /// </summary>
-        public static string Name(this Creation.CreationType type)
-        {
-            return type.ToString().Replace("_", " ");
-        }
-    }
 }

@@ -90,16 +90,4 @@ namespace Assets.Scripts.Data
             IsDefeatedForFirstTime = parts.getBoolFromParts("c");
         }
     }
-
-    public static class GodTypeName
-    {
-        /// <summary>
-        /// The name to show, e.g. "Tyrant Overlord Baal"; a number without a name shows as that
-        /// number.
-        /// </summary>
-        public static string Name(this God.GodType type)
-        {
-            return type.ToString().Replace("_", " ");
-        }
-    }
 }

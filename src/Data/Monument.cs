@@ -65,35 +65,4 @@ namespace Assets.Scripts.Data
             Upgrade = new MonumentUpgrade(parts.getStringFromParts("d"));
         }
     }
-
-    public static class MonumentTypeName
-    {
-        /// <summary>
-        /// The name to show, e.g. "Temple of God".
-        /// </summary>
-        public static string Name(this Monument.MonumentType type)
-        {
-            switch (type)
-            {
-                case Monument.MonumentType.mighty_statue:
-                    return "Mighty Statue";
-                case Monument.MonumentType.mystic_garden:
-                    return "Mystic Garden";
-                case Monument.MonumentType.tomb_of_god:
-                    return "Tomb of God";
-                case Monument.MonumentType.everlasting_lighthouse:
-                    return "Everlasting Lighthouse";
-                case Monument.MonumentType.godly_statue:
-                    return "Godly Statue";
-                case Monument.MonumentType.pyramids_of_power:
-                    return "Pyramids of Power";
-                case Monument.MonumentType.temple_of_god:
-                    return "Temple of God";
-                case Monument.MonumentType.black_hole:
-                    return "Black Hole";
-                default:
-                    return type.ToString().Replace("_", " ");
-            }
-        }
-    }
 }

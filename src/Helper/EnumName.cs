@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Assets.Scripts.Data;
 using Assets.Scripts.Dungeons;
 
@@ -9,9 +10,14 @@ namespace Assets.Scripts.Helper
     /// </summary>
     public static class EnumName
     {
-        public static string Name(Enum value)
+        /// <summary>
+        /// The name to show, e.g. "Tyrant Overlord Baal" for Tyrant_Overlord_Baal and "Mighty
+        /// Statue" for mighty_statue; a number without a name shows as that number.
+        /// </summary>
+        public static string Name(this Enum value)
         {
-            return value.ToString().Replace("_", " ").SpaceBeforeUppercase();
+            string words = value.ToString().Replace("_", " ").SpaceBeforeUppercase();
+            return string.Join(" ", words.Split(' ').Select(x => x.FirstLetterToUpperCase()));
         }
 
         public static string Description(this PetClasses type)
