@@ -164,7 +164,7 @@ namespace Assets.Scripts.Data
             
             // The hand is picked from at random and scored per field; the board is filled field by
             // field while this runs.
-            PetCard card = OpponentCards[Random.Range(0, OpponentCards.Count - 1)];
+            PetCard card = OpponentCards[Random.Range(0, OpponentCards.Count)];
             int points = -10;
             int field = 0;
             

@@ -430,12 +430,12 @@ namespace Assets.Scripts.Data
         /// <summary>
         /// Each light clone adds ms of progress; every TotalDuration of progress is one level (up
         /// to NextAt). A track at its NextAt first hands its clones on to the next track whose
-        /// NextAt is not reached, or back to the idle ones. Nothing moves while an UBV4 fight uses
-        /// all light clones.
+        /// NextAt is not reached, or back to the idle ones. Nothing moves on a track that is not
+        /// unlocked, or while an UBV4 fight uses all light clones.
         /// </summary>
         public void UpdateDuration(SpaceDim spaceDim, GameState state, long ms)
         {
-            if (LightClones <= 0 || state.UBV4Battle.CurrentDuration > 10 && !state.GameSettings.UBV4ManualLightClones &&
+            if (LightClones <= 0 || !IsUnlocked(state) || state.UBV4Battle.CurrentDuration > 10 && !state.GameSettings.UBV4ManualLightClones &&
                 !state.UBV4Battle.AllBeaten)
             {
                 return;

@@ -138,6 +138,7 @@ namespace Assets.Scripts.Gui {
                         foreach (RtiElement rtiElement in App.State.RTI.Elements) {
                             rtiElement.LevelPerm -= 25000;
                         }
+                        App.State.RTI.SetMultis(App.State);
                         App.State.Ext.PetStones -= 500000;
                         App.State.Ext.RTIPetSlots += 1;
                         ShowToast("Your pet slots for RTI increased by 1.");

@@ -322,8 +322,8 @@ namespace Assets.Scripts.PetVillage
         public List<Item> GetUpgradeCost()
         {
             // step = 3 * (Level + 1)^2. Multiplied by 500/3, each material costs 500 * (Level +
-            // 1)^2: 500 at Level 0 and 4500 at Level 2. The float 500/3 can make the counts
-            // slightly off whole numbers.
+            // 1)^2: 500 at Level 0 and 4500 at Level 2. The float 500/3 makes the counts
+            // slightly off whole numbers, so they are rounded.
             CDouble step = (Level + 1) * (Level + 1) * 3;
 
             List<Item> cost = new List<Item>();
@@ -338,6 +338,7 @@ namespace Assets.Scripts.PetVillage
             foreach (var item in cost)
             {
                 // Each item is initialised after its Count is set, before the list is handed out.
+                item.Count.Round();
                 item.Init();
             }
 

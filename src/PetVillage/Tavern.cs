@@ -767,7 +767,7 @@ namespace Assets.Scripts.PetVillage
             // Draws stop after 80 tries even if fewer than MaxQuestsPerDay quests were found, e.g.
             // when the pool is small or holds mostly started or repeated types.
             var safetyValue = 0;
-            while (eggOneIncluded < MaxQuestsPerDay || eggOneIncluded >= pool.Count)
+            while (eggOneIncluded < MaxQuestsPerDay && eggOneIncluded < pool.Count)
             {
                 safetyValue++;
                 if (safetyValue > 80)

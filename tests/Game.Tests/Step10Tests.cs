@@ -63,17 +63,29 @@ namespace Game.Tests
             Assert.True(App.State.Ext.PetCards.All(x => x.IsInDeck));
         }
 
+        /// <summary>The opponent's hand as drawn, by the card images.</summary>
+        private static string[] OpponentHand()
+        {
+            return Host.Controls.Where(c => c.Kind == "DrawTexture" && c.Rect.width == 80 && c.Rect.x > 700).Select(c => c.Image).ToArray();
+        }
+
         [Fact]
-        public void BattleAgainstAGodEndsWithAScorePlaysAgainAndCountsBothGames()
+        public void BattlesAgainstAGodEndAsTheFieldSaysPlayAgainAndTheOpponentPlaysFromItsWholeHand()
         {
             Save();
+            int games = 0, won = 0, cardsWon = 0, cardsBefore = 0;
+            bool lastOfSeveralPlayed = false;
 
             string output = PlayerRun.Run("click Play\nclick Pet Cards\nclick Select opponent\nclick Hyperion\n", player =>
             {
-                for (int game = 0; game < 2; game++)
+                cardsBefore = App.State.Ext.PetCards.Count;
+                // A game's opponent plays its last card while it holds others four times in five.
+                for (; games < 2 || !lastOfSeveralPlayed && games < 10; games++)
                 {
+                    player.Execute(games > 0 ? "click Play again" : "frames 1");
                     for (int turn = 0; turn < 12 && !Host.Controls.Any(c => c.Text == "Play again"); turn++)
                     {
+                        string[] hand = OpponentHand();
                         if (Host.Controls.Any(c => c.Kind == "Toggle" && c.Image == "Gui/card_player"))
                         {
                             Click(player, c => c.Kind == "Toggle" && c.Image == "Gui/card_player");
@@ -81,21 +93,25 @@ namespace Game.Tests
                         }
 
                         player.Execute("frames 70");
+                        string[] left = OpponentHand();
+                        lastOfSeveralPlayed |= hand.Length > 1 && left.Length < hand.Length && left.SequenceEqual(hand.Take(left.Length));
                     }
 
-                    player.Execute("screen");
-                    player.Execute(game == 0 ? "click Play again" : "click Back");
+                    bool win = Host.Controls.Count(c => c.Kind == "DrawTexture" && c.Image == "Gui/card_player" && c.Rect.x < 700) > 4;
+                    Assert.Contains(Host.Controls, c => c.Text == (win ? "You won!" : "You lost!"));
+                    won += win ? 1 : 0;
+                    cardsWon += win && !Host.Controls.Any(c => c.Text.StartsWith("Because you have this card already")) ? 1 : 0;
                 }
 
+                player.Execute("click Back");
                 player.Execute("screen");
             });
 
             Statistic statistic = App.State.Statistic;
-            Assert.Contains("DrawTexture \"\" <Gui/card_opponent>", output);
-            Assert.Matches("Label \"You (won|lost)!\"", output);
-            Assert.Equal(2, (statistic.TotalCardBattlesWon + statistic.TotalCardBattlesLost).ToInt());
-            Assert.True(App.State.Ext.PetCards.Count - 5 == statistic.TotalCardBattlesWon.ToInt() || statistic.CardTradingPoints > 0);
-            Assert.Contains("Label \"2\" @370,280", output);
+            Assert.True(lastOfSeveralPlayed);
+            Assert.Equal((won, games - won), (statistic.TotalCardBattlesWon.ToInt(), statistic.TotalCardBattlesLost.ToInt()));
+            Assert.Equal(cardsBefore + cardsWon, App.State.Ext.PetCards.Count);
+            Assert.Contains("Label \"" + games + "\" @370,280", output);
         }
 
         [Fact]

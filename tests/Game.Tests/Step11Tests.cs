@@ -65,12 +65,16 @@ namespace Game.Tests
                 player.Execute("click MAX");
                 Click(player, "+");
                 player.Execute("wait 20");
+                Click(player, "-");
+                Click(player, "+", 2);
+                player.Execute("wait 20");
                 player.Execute("click Stats");
                 player.Execute("screen");
             });
 
             Assert.Contains("Label \"9,000 / 10,000\"", output);
             Assert.Equal(3, App.State.SpaceDim.Elements[0].Level.ToInt());
+            Assert.Equal((10000, 0), (App.State.SpaceDim.Elements[2].LightClones.ToInt(), App.State.SpaceDim.Elements[2].Level.ToInt()));
             Assert.Contains("Label \"0.75%\" tip=\"Increases the Critical Damage from TBS", output);
         }
 
@@ -154,6 +158,7 @@ namespace Game.Tests
             Assert.Equal(3, App.State.Ext.RTIPetSlots.ToInt());
             Assert.Equal(100000, App.State.Ext.PetStones.ToInt());
             Assert.Equal(5000, App.State.RTI.Elements[0].LevelPerm.ToInt());
+            Assert.Equal(1 + 4 * System.Math.Pow(5000, 0.3) / 100, App.State.RTI.PhysMultiPerm.Double, 6);
 
             PlayerRun.Run("click Play\nclick RTI\n", player =>
             {

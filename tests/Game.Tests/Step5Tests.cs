@@ -229,7 +229,7 @@ namespace Game.Tests
             tavern.AvailableQuests.Clear();
             state.PremiumBoni.TimeForNextLuckyDraw = -1;
             state.PremiumBoni.GetFreeLuckyDraw();
-            Assert.True(tavern.AvailableQuests.Count > 1);
+            Assert.Equal(tavern.MaxQuestsPerDay.ToInt(), tavern.AvailableQuests.Count);
             Assert.All(tavern.AvailableQuests, q => Assert.Contains(tavern.BaseQuestsAvailable, b => b.Type == q.Type));
         }
 
@@ -243,7 +243,7 @@ namespace Game.Tests
                 state.Village.Dojo.Pupilslots = 1;
                 foreach (Items type in new[] { Items.IronBar, Items.NevermeltingIce, Items.SpecialWood, Items.BoundFeathers, Items.FireStone })
                 {
-                    state.Ext.AddPetItem(new Item(type), 2100);
+                    state.Ext.AddPetItem(new Item(type), 2000);
                 }
             });
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Assets.Scripts;
 using Assets.Scripts.Data;
@@ -163,8 +164,11 @@ namespace Game.Tests
 
             string output = PlayerRun.Run("click Play\nclick Event\nclick Ghost Defender\nclick Start Game\n" +
                 "key DownArrow 17\nframes 400\nkey C\nclick Upgrade (50)\nscreen\nkey Space\n" +
-                "key UpArrow 33\nframes 400\nkey DownArrow 16\nframes 300\nkey DownArrow 16\nframes 300\nscreen\nclick Back\n");
+                "key UpArrow 33\nframes 400\nkey DownArrow 16\nframes 300\nkey DownArrow 16\nframes 300\nscreen\n" +
+                "key Space\nframes 40\nclick Upgrade (c)\nscreen\nclick Continue (space)\nframes 30\nscreen\nclick Back\n");
 
+            MatchCollection witch = Regex.Matches(output, "witch_evo> (@\\S+)");
+            Assert.Equal(witch[witch.Count - 2].Groups[1].Value, witch[witch.Count - 1].Groups[1].Value);
             Assert.Contains("Box \"Not enough exp!\"", output);
             Assert.Contains("Label \"You received: 1\"", output);
             Assert.Contains("Label \"Highscore: 21\"", output);
