@@ -123,8 +123,11 @@ namespace Assets.Scripts.Data
         /// Starts a new rebirth (isChallenge: one a challenge start makes). A running challenge
         /// counts it, and the day challenges that add up their rebirths keep what this one reached.
         /// The rebirth is counted; divinity, the creations and their gods, the monuments, mights,
-        /// trainings, skills and fights, P.Baal of this rebirth, the lucky draw multipliers and the
-        /// time since rebirth start again; the shadow clones come back to their cap.
+        /// trainings, skills and fights, P.Baal of this rebirth, the lucky draw multipliers, the UBV4
+        /// fights (from the first tier, a running fight ends), the multiverse level, the Space Dim
+        /// tracks (the light clones stay; with Rebirth Spread on they are spread over the tracks)
+        /// and the time since rebirth start again; all clones are freed and the shadow clones come
+        /// back to their cap.
         /// </summary>
         public static void Rebirth(bool isChallenge)
         {
@@ -193,7 +196,32 @@ namespace Assets.Scripts.Data
             }
 
             State.PrinnyBaal.Level = 1;
+            BattleUBV4 ubv4 = State.UBV4Battle;
+            ubv4.CancelFighting();
+            ubv4.ClonesTarget = 0;
+            ubv4.LightClones = 0;
+            ubv4.CurrentTier = 1;
+            ubv4.UBHPLeft = 0;
+            ubv4.AllBeaten = false;
+            ubv4.Init(State);
+            State.Multiverse.Level = 0;
+            State.Multiverse.CurrentDuration = 0;
+            State.Multiverse.IsPaid = false;
+            State.Multiverse.ShouldUpdateText = true;
             State.RemoveAllClones(false);
+            State.SpaceDim.RemoveLCs(State);
+            foreach (SpaceDimElement element in State.SpaceDim.Elements)
+            {
+                element.Level = 0;
+                element.CurrentDuration = 0;
+                element.Init(State.SpaceDim, State);
+            }
+
+            if (State.GameSettings.SpaceDimSpread)
+            {
+                State.SpaceDim.SpreadLCs(State, true);
+            }
+
             State.Clones.Count = State.Clones.MaxShadowClones;
             State.Clones.MaxShadowClonesRebirth = 0;
             stats.TotalRebirths++;

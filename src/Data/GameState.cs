@@ -605,6 +605,7 @@ namespace Assets.Scripts.Data
                 part.ShadowCloneCount = 0;
             }
 
+            UBV4Battle.Clones = 0;
             Clones.UsedShadowClones = 0;
             if (updateTexts)
             {

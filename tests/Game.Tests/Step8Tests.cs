@@ -263,6 +263,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ChallengeRebirthStartsSpaceDimUBV4AndTheMultiverseAgain()
+        {
+            Save(state =>
+            {
+                state.Ext.EarlySpaceDim = true;
+                state.GameSettings.SpaceDimSpread = true;
+                state.SpaceDim.LightClones = 10000;
+                state.SpaceDim.Elements.ForEach(x => x.Level = 60);
+                state.SpaceDim.Elements[0].AddClones(state, 3000);
+                state.UBV4Battle.CurrentTier = 2;
+                state.Multiverse.Level = 10;
+            });
+
+            PlayerRun.Run("click Play\nclick Challenges\nclick Day\nclick Day Baal Challenge\nclick Start Challenge\nclick Rebirth\n");
+
+            GameState after = App.State;
+            Assert.Equal(ChallengeType.DBC, after.Statistic.Challenge);
+            Assert.All(after.SpaceDim.Elements, x => Assert.Equal((0, 500), (x.Level.ToInt(), x.LightClones.ToInt())));
+            Assert.Equal(10000, after.SpaceDim.LightClones.Double);
+            Assert.Equal(1, after.UBV4Battle.CurrentTier.Double);
+            Assert.Equal(0, after.Multiverse.Level.Double);
+        }
+
+        [Fact]
         public void HardModeFinishAddsACompletionAndFinishesInUCCCountForIt()
         {
             GameState state = Save(s =>
