@@ -12,12 +12,6 @@ namespace Assets.Scripts.Data
     {
         private static readonly string[] Suffixes = { "", "K", "M", "B", "T", "Qa", "Qi", "Sx", "Sp", "Oc", "No", "Dc" };
 
-        private static readonly string[] Names =
-        {
-            "", "Thousand", "Million", "Billion", "Trillion", "Quadrillion", "Quintillion", "Sextillion", "Septillion",
-            "Octillion", "Nonillion", "Decillion"
-        };
-
         private double value;
 
         public CDouble()
@@ -142,19 +136,12 @@ namespace Assets.Scripts.Data
 
         /// <summary>
         /// Values below a million are shown whole with separators and up to the given decimals
-        /// (always that many with fixedDecimals); larger ones as the number display setting says:
-        /// suffixes (default), scientific, engineering, named, or roman numerals for 1 to 3999.
-        /// shortForm false shows every value in the plain form.
+        /// (always that many with fixedDecimals); larger ones with a suffix (K, M, B ...). shortForm
+        /// false shows every value in the plain form.
         /// </summary>
         public string ToGuiText(bool fixedDecimals = false, int decimals = 2, bool shortForm = true)
         {
-            NumberDisplayType display = App.State?.GameSettings.NumberDisplay ?? NumberDisplayType.NotSet;
             double abs = Math.Abs(value);
-            if (display == NumberDisplayType.Roman && abs >= 1 && abs < 4000 && shortForm)
-            {
-                return (value < 0 ? "-" : "") + Roman((int) abs);
-            }
-
             if (!shortForm || abs < 1e6 || double.IsNaN(value) || double.IsInfinity(value))
             {
                 string format = decimals > 0 ? "#,##0." + new string(fixedDecimals ? '0' : '#', decimals) : "#,##0";
@@ -163,17 +150,7 @@ namespace Assets.Scripts.Data
 
             int exponent = (int) Math.Floor(Math.Log10(abs));
             int group = exponent / 3;
-            switch (display)
-            {
-                case NumberDisplayType.Sci:
-                    return Mantissa(value / Math.Pow(10, exponent), decimals) + "E" + exponent;
-                case NumberDisplayType.Eng:
-                    return Mantissa(value / Math.Pow(10, group * 3), decimals) + "E" + group * 3;
-                case NumberDisplayType.Fun:
-                    return group < Names.Length ? Mantissa(value / Math.Pow(10, group * 3), decimals) + " " + Names[group] : Mantissa(value / Math.Pow(10, exponent), decimals) + "E" + exponent;
-                default:
-                    return group < Suffixes.Length ? Mantissa(value / Math.Pow(10, group * 3), decimals) + " " + Suffixes[group] : Mantissa(value / Math.Pow(10, exponent), decimals) + "E" + exponent;
-            }
+            return group < Suffixes.Length ? Mantissa(value / Math.Pow(10, group * 3), decimals) + " " + Suffixes[group] : Mantissa(value / Math.Pow(10, exponent), decimals) + "E" + exponent;
         }
 
         /// <summary>
@@ -197,23 +174,6 @@ namespace Assets.Scripts.Data
         private static string Mantissa(double mantissa, int decimals)
         {
             return mantissa.ToString(decimals > 0 ? "0." + new string('#', decimals) : "0", CultureInfo.InvariantCulture);
-        }
-
-        private static string Roman(int number)
-        {
-            int[] values = { 1000, 900, 500, 400, 100, 90, 50, 40, 10, 9, 5, 4, 1 };
-            string[] numerals = { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
-            string result = "";
-            for (int i = 0; i < values.Length; i++)
-            {
-                while (number >= values[i])
-                {
-                    result += numerals[i];
-                    number -= values[i];
-                }
-            }
-
-            return result;
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Gui;
 
@@ -13,14 +12,6 @@ namespace Assets.Scripts.Data
         /// </summary>
         public void Start(GameState state, bool hardMode)
         {
-            if (Type == ChallengeType.GGC)
-            {
-                state.InitGGCSteals();
-            }
-
-            state.Statistic.LastMultiverseLevels = new List<int>();
-            OverFlowPoints = 0;
-            state.Statistic.GrowthSinceTGC = 0;
             // The finishers of these put the saved setting back.
             if (RebirthType == ChallengeRebirthType.GPReset || Type == ChallengeType.OCCC)
             {

@@ -11,8 +11,6 @@ namespace Assets.Scripts.Data
     /// </summary>
     public class GameSettings : Serializer
     {
-        public NumberDisplayType NumberDisplay;
-
         public bool HideTabTooltips;
         public bool ShowToolTipsOnTop;
         public bool HideBuildingNames;
@@ -135,7 +133,6 @@ namespace Assets.Scripts.Data
         public string Serialize()
         {
             var sb = new StringBuilder();
-            sb.AppendValue("a", (int) NumberDisplay);
             sb.AppendValue("b", HideTabTooltips);
             sb.AppendValue("c", ShowToolTipsOnTop);
             sb.AppendValue("d", HideBuildingNames);
@@ -183,7 +180,6 @@ namespace Assets.Scripts.Data
         public void Deserialize(string base64String)
         {
             string[] parts = base64String.StringPartsFromBase64("GameSettings");
-            NumberDisplay = (NumberDisplayType) parts.getIntFromParts("a");
             HideTabTooltips = parts.getBoolFromParts("b");
             ShowToolTipsOnTop = parts.getBoolFromParts("c");
             HideBuildingNames = parts.getBoolFromParts("d");

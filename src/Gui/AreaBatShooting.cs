@@ -420,7 +420,7 @@ namespace Assets.Scripts.Gui
 
         /// <summary>
         /// The best score is submitted only when it improves. The candy reward is computed but only
-        /// credited on the next Start or by Close.
+        /// credited on the next Start.
         /// </summary>
         public void EndGame()
         {
@@ -451,22 +451,14 @@ namespace Assets.Scripts.Gui
         }
 
         /// <summary>
-        /// Leaves the game: a running game ends, and the candies it earned are banked as Start
-        /// banks them.
+        /// Leaves the game: a running game ends and the game is hidden. The candies it earned are
+        /// banked by the next Start.
         /// </summary>
         public void Close()
         {
             if (isFlying)
             {
                 EndGame();
-            }
-
-            if (CandiesReceived > 0)
-            {
-                App.State.Statistic.CurrencyFromMinigame += CandiesReceived;
-                App.State.Statistic.EvenItems += CandiesReceived;
-                App.State.Statistic.EvenItemsTotal += CandiesReceived;
-                CandiesReceived = 0;
             }
 
             IsShown = false;

@@ -153,7 +153,7 @@ namespace Assets.Scripts.Gui
                 {
                     GUI.Label(new Rect(Width(360), Height(350), Width(240), Height(30)), "You received: " + CandiesReceived.GuiText);
                     // This total includes candies not yet collected, which are only added to the
-                    // save on the next Start or by Close.
+                    // save on the next Start.
                     GUI.Label(new Rect(Width(360), Height(380), Width(300), Height(30)), "Total from event: " + (App.State.Statistic.CurrencyFromMinigame + CandiesReceived).GuiText + " / 2000");
                     GUI.Label(new Rect(Width(520), Height(350), Width(240), Height(30)), EventUi.Instance.CurrencyImage);
 
@@ -449,22 +449,14 @@ namespace Assets.Scripts.Gui
         }
 
         /// <summary>
-        /// Leaves the game: a running game ends, and the candies it earned are banked as Start
-        /// banks them.
+        /// Leaves the game: a running game ends and the game is hidden. The candies it earned are
+        /// banked by the next Start.
         /// </summary>
         public void Close()
         {
             if (isFlying)
             {
                 EndGame();
-            }
-
-            if (CandiesReceived > 0)
-            {
-                App.State.Statistic.CurrencyFromMinigame += CandiesReceived;
-                App.State.Statistic.EvenItems += CandiesReceived;
-                App.State.Statistic.EvenItemsTotal += CandiesReceived;
-                CandiesReceived = 0;
             }
 
             IsShown = false;

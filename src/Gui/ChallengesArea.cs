@@ -724,11 +724,21 @@ new GUIContent("PGC Challenge Perks"));
                         return;
                     }
 
+                    if (challenge.Type == ChallengeType.GGC)
+                    {
+                        App.State.InitGGCSteals();
+                    }
+
                     // The rest of this block only prepares MainUi to show the rebirth dialog; the
-                    // challenge itself is started by Challenge.Start once it is confirmed.
+                    // challenge itself is not started here.
+                    App.State.Statistic.LastMultiverseLevels = new List<int>();
+
                     MainUi.Instance.HigherCrystalPossible = App.State.CheckIfCrystalsCanBeImproved();
                     MainUi.Instance.ChallengeToStart = challenge;
                     MainUi.Instance.ShouldShowRebirthDialog = true;
+                    Challenge.OverFlowPoints = 0;
+                    App.State.Statistic.GrowthSinceTGC = 0;
+
                 }
             }
             else

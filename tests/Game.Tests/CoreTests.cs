@@ -26,22 +26,6 @@ namespace Game.Tests
             Assert.Equal(3, new CDouble(9).MinMax(5, 3).ToInt());
         }
 
-        [Fact]
-        public void CDoubleFormatsAsTheNumberDisplaySettingSays()
-        {
-            App.State = new GameState();
-            Assert.Equal("12,345.68", new CDouble(12345.678).GuiText);
-            Assert.Equal("2.50", new CDouble(2.5).TwoDezi);
-            Assert.Equal("1.23 M", new CDouble(1234567).GuiText);
-
-            App.State.GameSettings.NumberDisplay = NumberDisplayType.Sci;
-            Assert.Equal("1.23E6", new CDouble(1234567).GuiText);
-            App.State.GameSettings.NumberDisplay = NumberDisplayType.Eng;
-            Assert.Equal("12.35E6", new CDouble(12345678).GuiText);
-            App.State.GameSettings.NumberDisplay = NumberDisplayType.Roman;
-            Assert.Equal("XIV", new CDouble(14).GuiText);
-        }
-
         private class Node : Serializer
         {
             public string Name = "";

@@ -12,6 +12,7 @@ namespace Game.Tests
 
             Assert.Contains("Label \"This game offers an online save", output);
             Assert.Contains("<b>Version notes</b>", output);
+            Assert.Contains("- \"Play\" continues your saved game.", output);
             Assert.Contains("Button \"Play\"", output);
             Assert.Contains("Toggle \"Enable Offline progress\"", output);
             Assert.Contains("Toggle \"Sync with online save\"", output);

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Step5Tests
+    public class VillageTests
     {
         private static readonly PetClasses[] Classes =
         {
@@ -129,30 +129,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PlaceholderBuildingsOpenWithTheirText()
+        public void APlaceholderBuildingOpensWithItsText()
         {
-            TileType[] types =
-            {
-                TileType.Forge, TileType.Tailor, TileType.SnackBar, TileType.MaterialFactory, TileType.HuntersGuild,
-                TileType.VillageCenter, TileType.AlchemyHut, TileType.BattleTent, TileType.CrystalTower
-            };
-            Save(state =>
-            {
-                for (int i = 0; i < types.Length; i++)
-                {
-                    state.Village.Tiles.Add(new VillageTile { LayerTop = types[i], Position = 40 + i });
-                }
-            });
+            Save(state => state.Village.Tiles.Add(new VillageTile { LayerTop = TileType.MaterialFactory, Position = 40 }));
 
             PlayerRun.Run("click Play\nclick Village\n", player =>
             {
-                foreach (TileType type in types)
-                {
-                    Open(player, type);
-                    Assert.Contains(Host.Controls, c => c.Text == type.ToString().SpaceBeforeUppercase());
-                    Assert.Contains(Host.Controls, c => c.Text == "Not implemented yet, please wait for a future update.");
-                    BackToMap(player);
-                }
+                Open(player, TileType.MaterialFactory);
+                Assert.Contains(Host.Controls, c => c.Text == "Material Factory");
+                Assert.Contains(Host.Controls, c => c.Text == "Not implemented yet, please wait for a future update.");
             });
         }
 

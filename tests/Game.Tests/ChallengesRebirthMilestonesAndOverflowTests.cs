@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Step8Tests
+    public class ChallengesRebirthMilestonesAndOverflowTests
     {
         /// <summary>
         /// A save with every god defeated, 500 god power, 100,000 clones, 100 overflow points and
@@ -71,12 +71,18 @@ namespace Game.Tests
         [Fact]
         public void ChallengeStartsAfterTheRebirthDialogAndTheFinishCheckEndsIt()
         {
-            Save();
+            Save(state =>
+            {
+                state.Statistic.GrowthSinceTGC = 5;
+                state.Statistic.LastMultiverseLevels.Add(3);
+            });
+            Challenge.OverFlowPoints = 7;
 
             PlayerRun.Run("click Play\nclick Challenges\nclick Day\nclick Day Baal Challenge\nclick Start Challenge\nclick Cancel\n", player =>
             {
                 Statistic s = App.State.Statistic;
                 Assert.Equal(ChallengeType.None, s.Challenge);
+                Assert.Equal((0, 0, 0), (s.GrowthSinceTGC.ToInt(), Challenge.OverFlowPoints.ToInt(), s.LastMultiverseLevels.Count));
                 player.Execute("click Start Challenge");
                 player.Execute("click Rebirth");
                 Assert.Equal(ChallengeType.DBC, s.Challenge);

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Step6Tests
+    public class FishingTests
     {
         /// <summary>
         /// A save with 12 pets; Mouse and Cat evolved water pets, Rabbit (fire) and Dog (earth)

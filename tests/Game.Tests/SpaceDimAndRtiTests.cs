@@ -7,12 +7,12 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Step11Tests : System.IDisposable
+    public class SpaceDimAndRtiTests : System.IDisposable
     {
         /// <summary>The pages open from a test stay open for the next: each test starts and leaves with none.</summary>
         public void Dispose() => MainUi.CurrentPage = MainUi.Pages.None;
 
-        public Step11Tests()
+        public SpaceDimAndRtiTests()
         {
             MainUi.CurrentPage = MainUi.Pages.None;
             SpaceDimUi.Instance = new SpaceDimUi();

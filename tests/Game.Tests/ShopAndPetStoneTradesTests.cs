@@ -8,9 +8,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Step13Tests : IDisposable
+    public class ShopAndPetStoneTradesTests : IDisposable
     {
-        public Step13Tests()
+        public ShopAndPetStoneTradesTests()
         {
             MainUi.CurrentPage = MainUi.Pages.None;
             PurchasesBase.CurrentTab = PurchasesBase.PurchaseType.Normal;

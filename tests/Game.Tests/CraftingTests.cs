@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Step4Tests
+    public class CraftingTests
     {
         /// <summary>
         /// A save with Mouse as a class level 10 blacksmith, Rabbit as an alchemist, every item

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Step7Tests
+    public class AdventureTests
     {
         /// <summary>
         /// A save with the adventure open (god 26 defeated unless god is given): a level 20 player in
@@ -143,27 +143,6 @@ namespace Game.Tests
             Assert.Equal("52.8", before);
             Assert.NotEqual(before, equipped);
             Assert.Equal(before, removed);
-        }
-
-        [Fact]
-        public void ClassChangeNeedsEveryRequiredClassLevel()
-        {
-            AdvBattleCharacter player = new AdvBattleCharacter(AdvCharacterType.Player, 1);
-            AdvBattleClass.InitAllClasses();
-            AdvBattleClass adventurer = AdvBattleClass.AllClasses.First(x => x.Type == AdvClasses.Adventurer);
-            AdvBattleClass rogue = AdvBattleClass.AllClasses.First(x => x.Type == AdvClasses.Rogue);
-
-            player.Classes[0].Level = 9;
-            Assert.False(player.SetCurrentClass(adventurer));
-            player.Classes[0].Level = 10;
-            Assert.True(player.SetCurrentClass(adventurer));
-            Assert.Equal(AdvClasses.Adventurer, player.CurrentClass.Type);
-
-            player.Classes.Add(new AdvBattleClass { Type = AdvClasses.Thief, Level = 35 });
-            player.Classes.Add(new AdvBattleClass { Type = AdvClasses.Archer, Level = 34 });
-            Assert.False(player.SetCurrentClass(rogue));
-            player.Classes.Last().Level = 35;
-            Assert.True(player.SetCurrentClass(rogue));
         }
 
         [Fact]

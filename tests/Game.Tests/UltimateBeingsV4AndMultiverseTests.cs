@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Step12Tests : System.IDisposable
+    public class UltimateBeingsV4AndMultiverseTests : System.IDisposable
     {
         private static readonly PetClasses[] Classes =
         {
@@ -22,7 +22,7 @@ namespace Game.Tests
         /// <summary>The pages open from a test stay open for the next: each test starts and leaves with none.</summary>
         public void Dispose() => MainUi.CurrentPage = MainUi.Pages.None;
 
-        public Step12Tests()
+        public UltimateBeingsV4AndMultiverseTests()
         {
             MainUi.CurrentPage = MainUi.Pages.None;
             Ubv4Ui.Instance = new Ubv4Ui();

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Step9Tests : IDisposable
+    public class EventsAndMiniGamesTests : IDisposable
     {
         /// <summary>Sets the event the event server stand-in announces and gives the event page and games fresh state.</summary>
         private static void Event(string name, long seconds = 0)
@@ -133,26 +133,33 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BatShootingStartsAndEndsWhenABatHitsTheWitch()
+        public void BatShootingScoresShotBatsEndsWhenABatHitsTheWitchAndBanksOnTheNextStart()
         {
             Event("Halloween");
             TestSaves.Make();
+            int afterBack = -1;
 
             string output = PlayerRun.Run("click Play\nclick Event\nclick Bat Shooting\nclick Start Game\nframes 5\n", player =>
             {
-                for (int i = 0; i < 40 && !Host.Controls.Any(c => c.Text == "Start Game"); i++)
+                for (int i = 0; i < 400 && !Host.Controls.Any(c => c.Text == "Start Game"); i++)
                 {
-                    player.Execute("frames 500");
+                    RecordedControl bat = Host.Controls.FirstOrDefault(c => c.Image == "Gui/pets/bat");
+                    player.Execute(AreaBatShooting.Instance.Points < 3 && bat != null ? "click " + bat.Index : "frames 30");
                 }
 
                 player.Execute("screen");
                 player.Execute("click Back");
+                afterBack = App.State.Statistic.EvenItems.ToInt();
                 player.Execute("screen");
+                player.Execute("click Bat Shooting");
+                player.Execute("click Start Game");
             });
 
-            Assert.Contains("DrawTexture \"\" <Gui/pets/bat>", output);
-            Assert.Contains("Label \"Highscore: 0\"", output);
-            Assert.False(AreaBatShooting.IsShown);
+            int received = int.Parse(Regex.Match(output, "Label \"You received: (\\d+)\"").Groups[1].Value);
+            Assert.True(received > 0);
+            Assert.Contains("Label \"Highscore: " + App.State.Statistic.BatShooterScore.ToInt() + "\"", output);
+            Assert.Equal(0, afterBack);
+            Assert.Equal(received, App.State.Statistic.EvenItems.ToInt());
             Assert.Contains("Button \"Bat Shooting\"", output.Substring(output.LastIndexOf("> screen")));
         }
 
@@ -259,16 +266,13 @@ namespace Game.Tests
             AreaBatShooting.Instance.EndGame();
             Assert.Equal(200, AreaBatShooting.Instance.CandiesReceived.ToInt());
             Assert.Equal(0, statistic.EvenItems.ToInt());
-            AreaBatShooting.Instance.Close();
-            Assert.Equal(200, statistic.EvenItems.ToInt());
 
             statistic.CurrencyFromMinigame = 0;
             AreaGhostDefender.Instance.Points = 100;
             AreaGhostDefender.Instance.EndGame();
-            AreaGhostDefender.Instance.Close();
             AreaDefendVampire.Instance.PointsGenerated = 50;
             AreaDefendVampire.Instance.EndGame();
-            Assert.Equal(200 + 5 + 5, statistic.EvenItems.ToInt());
+            Assert.Equal((5, 5), (AreaGhostDefender.Instance.CandiesReceived.ToInt(), statistic.EvenItems.ToInt()));
 
             statistic.EvenItemsTotal = 10001;
             AreaGhostDefender.Instance.EndGame();

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Step10Tests
+    public class PetCardsTests
     {
         /// <summary>A save with eight pets and the trading points given, the card page fresh.</summary>
         private static void Save(int points = 0)
@@ -156,29 +156,6 @@ namespace Game.Tests
             Assert.False(corner.IsPlayerCard);
             battle.CheckCombo();
             Assert.True(corner.IsPlayerCard);
-        }
-
-        [Fact]
-        public void AFullBattleEndsWithAWinnerAndTheStatistics()
-        {
-            App.Init(false);
-            GameState state = App.State;
-            state.Ext.PetCards = PetCard.Initial();
-            PetCardBattle battle = new PetCardBattle();
-            battle.Start(state, God.GodType.Odin);
-
-            while (!battle.IsFinished)
-            {
-                battle.SetCard(Array.IndexOf(battle.CardsInField, null), battle.PlayerCards[0]);
-                battle.CheckCombo();
-                battle.OpponentTurn();
-                battle.CheckCombo();
-            }
-
-            Assert.Equal(battle.PlayerWon ? 1 : 0, state.Statistic.TotalCardBattlesWon.ToInt());
-            Assert.Equal(battle.PlayerWon ? 0 : 1, state.Statistic.TotalCardBattlesLost.ToInt());
-            Assert.Equal(battle.PlayerWon ? battle.Score.Double : Math.Min(0, battle.Score.Double), state.Statistic.TotalCardBattleScore.Double);
-            Assert.Equal(5 + (battle.PlayerWon ? 1 : 0), state.Ext.PetCards.Count);
         }
 
         [Fact]

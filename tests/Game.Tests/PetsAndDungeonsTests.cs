@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class Step3Tests
+    public class PetsAndDungeonsTests
     {
         /// <summary>
         /// A save with count pets at this dungeon level, 20 of every item, 3000 level 1 gems of each
@@ -309,11 +309,12 @@ namespace Game.Tests
             Assert.DoesNotContain(party.Pets, x => x.IsInDungeon);
         }
 
+        /// <summary>Level 200 pets fell the frog in the first turn; its attack of 1000 fells one of the six pets a turn.</summary>
         [Theory]
-        [InlineData(200, 1)]
-        [InlineData(1, 1000)]
-        [InlineData(1000, 0)]
-        public void ABattleEndsWithOneSideBeatenOrAtTheTurnLimit(int level, int attack)
+        [InlineData(200, 1, 1)]
+        [InlineData(1, 1000, 6)]
+        [InlineData(1000, 0, DungeonRoom.MaxTurns)]
+        public void ABattleEndsWithOneSideBeatenOrAtTheTurnLimit(int level, int attack, int turns)
         {
             GameState state = Save(level: level);
             DungeonParty party = state.Ext.DungeonParties[0];
@@ -330,7 +331,7 @@ namespace Game.Tests
             bool monsterDead = monster.Stats.CurrentHP <= 0;
             Assert.Equal(level == 200, monsterDead);
             Assert.Equal(attack == 1000, party.IsDead());
-            Assert.Equal(attack == 0 ? DungeonRoom.MaxTurns : result.TurnFinished, result.TurnFinished);
+            Assert.Equal(turns, result.TurnFinished);
             Assert.Equal(monsterDead ? result.TurnFinished : 0, result.TurnNumberEnemiesDied);
             Assert.Equal(party.IsDead() ? result.TurnFinished : 0, result.TurnNumberDied);
             Assert.Contains("1: ", result.BattleLog);
