@@ -7,7 +7,7 @@ namespace Assets.Scripts.Data
     {
         /// <summary>
         /// Fills every display field of this challenge from the current game state and can be
-        /// called again to refresh them. Fields are not cleared first. A case that does not assign
+        /// called again to refresh them. Apart from StatisticMultiTotal, fields are not cleared first. A case that does not assign
         /// a property, such as RebirthType, GodPowerReward, Description or UnlockInfo, keeps
         /// whatever value that property already held. The order after the switch matters: the UCC
         /// 50+ multiplier overrides replace per-case values, the challenge point total depends on
@@ -17,6 +17,7 @@ namespace Assets.Scripts.Data
         public void Init(ChallengeType type, GameState state)
         {
             Type = type;
+            StatisticMultiTotal = 0;
 
             switch (type)
             {
@@ -670,7 +671,7 @@ namespace Assets.Scripts.Data
                     // The requirement doubles per completion: n completions need 2^(n+1) Black
                     // Holes and upgrades. At n = 14 that is 32768. The check below only switches
                     // to 50% steps once that value is exceeded.
-                    CDouble bhAmount = (int) System.Math.Pow(2, 1 + state.Statistic.UltimateBlackHoleChallengesFinished.ToInt());
+                    CDouble bhAmount = (CDouble) System.Math.Pow(2, 1 + state.Statistic.UltimateBlackHoleChallengesFinished.ToInt());
                     if(state.Statistic.HasStartedUCC) //caps the requirement in a UCC or adding OCs to UCCs.
                     {
                         bhAmount = 10000;
