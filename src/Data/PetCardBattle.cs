@@ -83,7 +83,7 @@ namespace Assets.Scripts.Data
             }
 
             CardToWin = OpponentCards[Random.Range(0, OpponentCards.Count)];
-            CardToLose = OpponentCards[Random.Range(0, PlayerCards.Count)];
+            CardToLose = PlayerCards[Random.Range(0, PlayerCards.Count)];
             // The win reward in trading points is the stat sum of the card at stake.
             PointsWon = CardToWin.Left + CardToWin.Top + CardToWin.Right + CardToWin.Bottom;
 
