@@ -423,7 +423,7 @@ namespace Assets.Scripts.Data
             {
                 return;
             }
-            TotalDuration = SpaceDim.BaseDuration(state);
+            TotalDuration = SpaceDim.BaseDuration(state) * (1 + Level);
             ShouldUpdateText = true;
         }
 

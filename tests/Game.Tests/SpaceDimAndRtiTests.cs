@@ -73,9 +73,9 @@ namespace Game.Tests
             });
 
             Assert.Contains("Label \"9,000 / 10,000\"", output);
-            Assert.Equal(3, App.State.SpaceDim.Elements[0].Level.ToInt());
+            Assert.Equal(2, App.State.SpaceDim.Elements[0].Level.ToInt());
             Assert.Equal((10000, 0), (App.State.SpaceDim.Elements[2].LightClones.ToInt(), App.State.SpaceDim.Elements[2].Level.ToInt()));
-            Assert.Contains("Label \"0.75%\" tip=\"Increases the Critical Damage from TBS", output);
+            Assert.Contains("Label \"0.5%\" tip=\"Increases the Critical Damage from TBS", output);
         }
 
         [Fact]
