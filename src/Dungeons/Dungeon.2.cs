@@ -64,6 +64,7 @@ namespace Assets.Scripts.Dungeons
 			// This instance is what BossMonster is finally set to, even when a branch adds other
 			// monsters instead, such as the Fawn wisps or the fallback bosses.
 			DungeonMonster boss = new DungeonMonster();
+			bool normalBossesAdded = false;
 
 			Item nothing = party.ItemsToUse.FirstOrDefault(x => x.Type == Items.Nothing);
 			Item hotStone = party.ItemsToUse.FirstOrDefault(x => x.Type == Items.HotStone);
@@ -1008,8 +1009,9 @@ namespace Assets.Scripts.Dungeons
 					else
 					{
 						// Fallback for runestone counts without a matching boss. SpecialBoss stays
-						// None here, so the check after the chain would add the normal bosses a
-						// second time.
+						// None here, so normalBossesAdded keeps the check after the chain from
+						// adding the normal bosses a second time.
+						normalBossesAdded = true;
 						foreach (var monster in CurrentDungeon.BossMonsters)
 						{
 							var bossInstance = DungeonMonster.GenerateMonster(monster.Element.Type, true, CurrentDungeon.Depth, GetDifficulty(CurrentDungeon.Depth));
@@ -1170,7 +1172,7 @@ namespace Assets.Scripts.Dungeons
 
 			// Fallback for runs without a special boss, and for special conditions that added
 			// nothing, such as the Forest scroll key without a Basilisk.
-			if (SpecialBoss == SpecialBosses.None || monsters.Count == 0)
+			if (!normalBossesAdded && (SpecialBoss == SpecialBosses.None || monsters.Count == 0))
 			{
 				foreach (var monster in CurrentDungeon.BossMonsters)
 				{
