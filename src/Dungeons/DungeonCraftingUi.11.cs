@@ -285,8 +285,11 @@ namespace Assets.Scripts.Dungeons
                 App.State.Ext.CraftingsInWork.Add(CurrentCrafting);
 
             // All of the blacksmith's shadow clones are removed when it is marked as crafting.
-            Blacksmith.RemoveCloneCount(Blacksmith.ShadowCloneCount);
-            Blacksmith.IsCrafting = true;
+            if (Blacksmith != null)
+            {
+                Blacksmith.RemoveCloneCount(Blacksmith.ShadowCloneCount);
+                Blacksmith.IsCrafting = true;
+            }
 
             // Clears the job and returns to the main view, rebuilding the lists so the removed
             // equipment disappears.
