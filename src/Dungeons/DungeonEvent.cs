@@ -169,6 +169,7 @@ namespace Assets.Scripts.Dungeons
                         // example, with both multis at 1: Puny gives 2, Strong 3, Mighty 4 and
                         // Chocolate 10.
                         itemCountNeeded = 30;
+                        eventDuration = 2;
                         firstItem = party.ItemsToUse.FirstOrDefault(x => x.Type == Items.PunyFood);
                         // A stack with fewer than 30 counts as missing, so the next stronger food
                         // is tried.
@@ -213,8 +214,8 @@ namespace Assets.Scripts.Dungeons
                     //item needed was found in the party
                     if (firstItem != null)
                     {
-                        // The duration is scaled a second time here. For example, PunyFood with
-                        // eventMulti 1.5 and timeMulti 2 gives 6 * 3 = 18.
+                        // The food base duration is scaled here. For example, PunyFood with
+                        // eventMulti 1.5 and timeMulti 2 gives 2 * 3 = 6.
                         eventDuration *= (CDouble)(eventMulti * timeMulti);
                         success3 = true;
                         // Subtracts the full amount needed: 30 for food, 1 otherwise. An entry at
