@@ -372,9 +372,8 @@ namespace Assets.Scripts.Dungeons
                     return false;
                 }
 
-                // Starts from targets[0] even if it is dead, so a dead first entry stays the
-                // target when no living member is missing more HP.
-                var target = targets[0];
+                // Starts from the first living member, or from targets[0] if none is alive.
+                var target = targets.FirstOrDefault(x => x.CurrentHP > 0) ?? targets[0];
                 DungeonStats fawn = null;
                 foreach (var pet in targets)
                 {
@@ -529,10 +528,10 @@ namespace Assets.Scripts.Dungeons
                 {
                     if (target.CurrentHP > 0)
                     {
-                        // basePower keeps growing, so each later member heals for more: the flat
-                        // part plus the percent of every living member handled so far.
-                        basePower += target.MaxHP * basePercent;
-                        var healed = target.Heal(basePower);
+                        // Each living member heals for the flat part plus the percent of its own
+                        // MaxHP.
+                        var memberPower = basePower + target.MaxHP * basePercent;
+                        var healed = target.Heal(memberPower);
                         if (healed > 0)
                         {
                             totalHPHealed += healed;
