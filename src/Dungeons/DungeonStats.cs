@@ -1064,6 +1064,9 @@ namespace Assets.Scripts.Dungeons {
 		/// state through the real pet, so this is not free of side effects.
 		/// </summary>
 		public CDouble GetNewLevel(GameState state, Pet pet, CDouble experience) {
+			if (pet.Status == SpecialStatus.GrayChild) {
+				return Level;
+			}
 			DungeonStats newDungeon = new DungeonStats();
 			newDungeon.Level = Level;
 			newDungeon.Experience = Experience;
@@ -1239,8 +1242,7 @@ namespace Assets.Scripts.Dungeons {
 				speedMulti *= 0.9;
 			}
 
-			// With no horn, balrogMulti is hpMulti * 1.1, and hpMulti is then multiplied by it, so
-			// the class HP multiplier is applied twice.
+			// With no horn, balrogMulti is a flat 1.1, and hpMulti is then multiplied by it.
 			CDouble balrogMulti = 1;
 			if (pet.TypeEnum == PetType.Balrog) {
 				Item itemBalrog = state.Ext.PetItems.FirstOrDefault(x => x.Type == Items.HornOfBalrog);
@@ -1253,7 +1255,7 @@ namespace Assets.Scripts.Dungeons {
 						balrogMulti = 1.1 + (CDouble) (itemBalrog.Count / 1000);
 					}
 				} else {
-					balrogMulti = hpMulti * 1.1;
+					balrogMulti = 1.1;
 				}
 				
 			}
@@ -1279,9 +1281,11 @@ namespace Assets.Scripts.Dungeons {
 			Water = 0;
 			Earth = 0;
 			Wind = 0;
+			Dark = 0;
+			Light = 0;
 			// Single-element pets get +50 + 3 per level in their own element and -50 in the
 			// element they are weak to. Neutral pets get 0.75 per level in all four. Dark and
-			// Light are never reset here.
+			// Light start from 0 here.
 			switch (Element) {
 				case Elements.Neutral:
 					Fire = Level * 0.75;

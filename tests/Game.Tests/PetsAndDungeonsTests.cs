@@ -161,6 +161,14 @@ namespace Game.Tests
             Assert.True(attack > PetOf(PetType.Rabbit).Dungeon.Attack);
             Assert.Equal("Iron Sword", PetOf(PetType.Mouse).Dungeon.Weapon.Name);
             Assert.Equal(3, App.State.Ext.PetEquips.Count(x => x.PetEquipped == PetOf(PetType.Mouse)));
+
+            // Light and Dark come from the gear once, however often the stats are rebuilt.
+            Pet rabbit = PetOf(PetType.Rabbit);
+            rabbit.Dungeon.Accessory = new PetEquip { Type = Equips.DivineRing, Quality = Qualities.B };
+            rabbit.Dungeon.Accessory.Init();
+            rabbit.Dungeon.Init(App.State, rabbit);
+            rabbit.Dungeon.Init(App.State, rabbit);
+            Assert.Equal(rabbit.Dungeon.Accessory.Light.Double, rabbit.Dungeon.Light.Double);
         }
 
         [Fact]
