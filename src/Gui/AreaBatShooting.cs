@@ -695,8 +695,8 @@ namespace Assets.Scripts.Gui
                 {
                     MoveModus = MoveModus.Down;
                 }
-                if ((MoveModus == MoveModus.Down && distance > 0) || (MoveModus == MoveModus.Up && distance < 0))
-                    distance *= 1;
+                if ((MoveModus == MoveModus.Down && distance < 0) || (MoveModus == MoveModus.Up && distance > 0))
+                    distance *= -1;
                 // Positions that go far off screen vertically wrap: above −100 goes to the bottom,
                 // and below 700 goes to the top.
                 marginTop += distance;
