@@ -196,6 +196,7 @@ namespace Assets.Scripts.Gui
             public Creature(Texture2D Image, float marginLeft, float marginTop, float width, float height,
                 Type type, int hp = 1, bool isCreature = false, bool canShoot = false)
             {
+                this.image = Image;
                 this.marginLeft = marginLeft;
                 this.marginTop = marginTop;
                 this.width = width;
