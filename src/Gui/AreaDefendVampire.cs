@@ -1585,7 +1585,7 @@ namespace Assets.Scripts.Gui
                 }
             }
 
-            Creature remove = null;
+            var remove = new List<Creature>();
             foreach (var enemy in Enemies)
             {
                 enemy.DamageTextDuration -= deltaTime;
@@ -1595,14 +1595,13 @@ namespace Assets.Scripts.Gui
                     enemy.DamageText = "";
                 }
 
-                // Only one dead enemy is removed per frame; if several die together the earlier
-                // ones stay in the list, and pay their level in points again every frame, until
-                // removed.
+                // Every dead enemy is collected and removed after the loop, paying its level in
+                // points once.
                 if (enemy.CurrentHP <= 0)
                 {
-                    remove = enemy;
+                    remove.Add(enemy);
 
-                    Points += remove.Level;
+                    Points += enemy.Level;
                     continue;
                 }
 
@@ -1830,9 +1829,9 @@ namespace Assets.Scripts.Gui
                 enemy.Move(speedMulti);
             }
 
-            if (remove != null)
+            foreach (var dead in remove)
             {
-                Enemies.Remove(remove);
+                Enemies.Remove(dead);
             }
 
             Creature removeShot = null;
