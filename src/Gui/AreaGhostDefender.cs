@@ -506,8 +506,8 @@ namespace Assets.Scripts.Gui
             float mul = (msec / 15f);
 
             // This value is shared as a cooldown for the keyboard, upgrade button and touch
-            // release, so a held key acts at most once per second. The number keys never reset it,
-            // so holding one buys that upgrade every frame once the cooldown has passed.
+            // release, so a held key acts at most once per second. The number keys reset it too,
+            // so holding one buys that upgrade at most once per second.
             ManuOpenInterval += msec;
 
             if (ManuOpenInterval > 1000)
@@ -530,18 +530,22 @@ namespace Assets.Scripts.Gui
                 }
                 else if (Input.GetKey(KeyCode.Alpha1))
                 {
+                    ManuOpenInterval = 0;
                     UpgradeHp();
                 }
                 else if (Input.GetKey(KeyCode.Alpha2))
                 {
+                    ManuOpenInterval = 0;
                     UpgradePower();
                 }
                 else if (Input.GetKey(KeyCode.Alpha3))
                 {
+                    ManuOpenInterval = 0;
                     UpgradeInterval();
                 }
                 else if (Input.GetKey(KeyCode.Alpha4))
                 {
+                    ManuOpenInterval = 0;
                     UpgradeSpeed();
                 }
             }

@@ -182,6 +182,10 @@ namespace Game.Tests
             Assert.Equal(21, Leaderboards.Submitted[LeaderBoardType.ScoreGhostDefender]);
             Assert.Equal(101, App.State.Statistic.EvenItems.ToInt());
             Assert.Equal(1, App.State.Statistic.CurrencyFromMinigame.ToInt());
+
+            // A held number key buys at most once a second: 75 frames (2.5 s) make two tries.
+            output = PlayerRun.Run("click Play\nclick Event\nclick Ghost Defender\nclick Start Game\nkey Alpha1 75\nscreen\nclick Back\n");
+            Assert.Equal(2, Regex.Matches(output, "Box \"Not enough exp!\"").Count);
         }
 
         [Fact]
