@@ -694,9 +694,9 @@ namespace Assets.Scripts.Gui
 
 			MarginTop += 80;
 			
-			// The slider returns a float within 0..max. It is clamped again on the next line so
-			// ItemBuyCount stays a whole count inside the current limit.
-			ItemBuyCount = (double)GUI.HorizontalSlider(new Rect(Width(x + 110), Height(MarginTop), Width(200), Height(30)), ItemBuyCount.ToInt(), 0, max.ToInt());
+			// The slider returns a float within 0..max. It is rounded to a whole count here and
+			// clamped again on the next line so ItemBuyCount stays inside the current limit.
+			ItemBuyCount = System.Math.Round(GUI.HorizontalSlider(new Rect(Width(x + 110), Height(MarginTop), Width(200), Height(30)), ItemBuyCount.ToInt(), 0, max.ToInt()));
 			ItemBuyCount = Check.MinMax(ItemBuyCount, 0, max);
 
 			var cost = ItemBuyCount * baseCost;
