@@ -507,10 +507,8 @@ namespace Assets.Scripts.Gui
 									// pay with class change token
 									App.State.PremiumBoni.ClassChangeToken--;
 
-									// Marking the class as AllClasses after a token change makes
-									// every later change go through the free branch below, with no
-									// cost and no experience loss.
-									visitedPet.Dungeon.Class.EvoBoni = EvoBonus.AllClasses;
+									// A token change keeps the pet's own class bonus, so later
+									// changes pay their usual cost again.
 
 									// select class to change
 									PetClasses selectedClass = (PetClasses) (ClassId + 1);
@@ -582,6 +580,14 @@ namespace Assets.Scripts.Gui
 								" and the class levels of " + visitedPet.Name + " will be drained to free exp with a 50% loss.",
 								delegate
 								{
+									if (cost.IsTooLittle(App.State))
+									{
+										// you don't have enough funds...
+										cost.ShowTooLittleMessage();
+
+										return;
+									}
+
 									// pay with cost
 									cost.CalcAllInventories(App.State);
 
@@ -788,7 +794,7 @@ namespace Assets.Scripts.Gui
 														string desc = ((eq is SpecialEquip)) ? (eq as SpecialEquip).Description :
 																		((eq is MonumentEquip)) ? (eq as MonumentEquip).Description : "";
 
-														if (desc != ItemWarehouse.WALLBREAKER.Description && desc != ItemWarehouse.WALLKILLER.Description && desc != ItemWarehouse.WALLOPENER.Description && desc != ItemWarehouse.WALLPUNCHER.Description && desc != ItemWarehouse.WALLBUSTER.Description && desc != ItemWarehouse.RETROCANNON.Description && desc != ItemWarehouse.CHILIMOON.Description && desc != ItemWarehouse.CHILIPEPPER.Description && desc != ItemWarehouse.CHIPOTLE.Description && desc != ItemWarehouse.MEGACHILI.Description && desc != ItemWarehouse.SPECIALCHILI.Description)
+														if (desc == ItemWarehouse.WALLBREAKER.Description || desc == ItemWarehouse.WALLKILLER.Description || desc == ItemWarehouse.WALLOPENER.Description || desc == ItemWarehouse.WALLPUNCHER.Description || desc == ItemWarehouse.WALLBUSTER.Description || desc == ItemWarehouse.RETROCANNON.Description || desc == ItemWarehouse.CHILIMOON.Description || desc == ItemWarehouse.CHILIPEPPER.Description || desc == ItemWarehouse.CHIPOTLE.Description || desc == ItemWarehouse.MEGACHILI.Description || desc == ItemWarehouse.SPECIALCHILI.Description)
 														{
 															remove.Add(eq);
 														}

@@ -115,6 +115,7 @@ namespace Game.Tests
                 cat.Dungeon.Class.Type = PetClasses.Defender;
                 cat.Dungeon.Class.Level = 60;
                 state.Ext.AddPetItem(new Item(Items.BoundFeathers), 20);
+                state.PremiumBoni.ClassChangeToken = 1;
             });
 
             Play("click Mouse", "click Dungeon", "click Evolve", "click Assassin", "click Evolve now", "click Yes",
@@ -134,6 +135,12 @@ namespace Game.Tests
             Assert.Equal(75, App.State.PremiumBoni.GodPower);
             Assert.Equal((pool - 500).ToInt(), App.State.Ext.FreeExpPool.ToInt());
             Assert.True(rabbit.Dungeon.Level > 1);
+
+            // A token change is free once; the next change pays again, and 10 feathers are too few.
+            Play("click Back", "click Cat", "click Dungeon", "click Change Class", "click Assassin", "click Token Change", "click Yes",
+                "click Mage", "click Change Class", "click Yes");
+            Assert.Equal(PetClasses.Assassin, PetOf(PetType.Cat).Dungeon.Class.Type);
+            Assert.Equal(10, App.State.Ext.GetItemCount(Items.BoundFeathers));
         }
 
         [Fact]
