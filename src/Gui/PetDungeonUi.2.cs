@@ -275,10 +275,11 @@ namespace Assets.Scripts.Gui
         private async void FinishDungeonAsync(Dungeon dungeon, GameState state, bool simulate = false)
         {
             Log.Info("Start");
-            // The work runs on a thread-pool thread, so FinishDungeon and everything it touches
-            // (GUI fields, state, leaderboards, storage) execute off the Unity main thread; async
-            // void means an exception thrown there is not returned to the caller.
-            await Task.Run(() => { FinishDungeon(dungeon, state, simulate); }); ;
+            // The work runs on the calling (Unity main) thread, because FinishDungeon touches GUI
+            // fields, state, leaderboards and storage; async void means an exception thrown there
+            // is not returned to the caller.
+            FinishDungeon(dungeon, state, simulate);
+            await Task.FromResult(0);
             Log.Info("Finish");
         }
 
