@@ -192,6 +192,7 @@ namespace Assets.Scripts.Gui
                 if (dungeon == null)
                 {
                     GuiBase.ShowToast("This team is already in a dungeon, please finish the dungeon first.");
+                    this.ShowSimulatedResult = false;
                 }
                 else
                 {
@@ -207,7 +208,8 @@ namespace Assets.Scripts.Gui
                 App.LoadGameState();
                 // The simulated run climbs floors, so the result is pointed back at the floor that
                 // was selected before the run, captured above.
-                this.FinishedDungeonResult.VisitedDungeon.Floor = showFloor;
+                if (dungeon != null)
+                    this.FinishedDungeonResult.VisitedDungeon.Floor = showFloor;
                 App.GetOnlineSave = false;
                 this.Init(App.State);
             }
