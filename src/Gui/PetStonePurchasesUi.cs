@@ -213,6 +213,8 @@ namespace Assets.Scripts.Gui
             }
 
             // Labels for the selection grid, e.g. "DungeonLoot" shown as "Dungeon Loot".
+            if (TradeIndex >= AvailableTrades.Count)
+                TradeIndex = Math.Max(0, AvailableTrades.Count - 1);
             Trades = new string[AvailableTrades.Count];
             var index = 0;
             foreach(var trade in AvailableTrades)
@@ -1127,7 +1129,7 @@ namespace Assets.Scripts.Gui
             // it.
             var doughnut = App.State.Ext.AllPets.First(x => x.TypeEnum == PetType.Doughnut);
             if (doughnut.IsUpgraded)
-                singleCost *= 0.9f;
+                singleCost = singleCost * 9 / 10;
 
             singleCost = singleCost.Floored;
             CDouble cost = ItemBuyCount * singleCost;
@@ -1180,10 +1182,10 @@ namespace Assets.Scripts.Gui
                         // recheck
                         ItemBuyCount = ItemBuyCount.MinMax(0, max);
                         // The price is computed again without flooring, so with the Doughnut
-                        // discount it matches singleCost only because 10 * 0.9 is a whole number.
+                        // discount it matches singleCost only because 10 * 9 / 10 is a whole number.
                         cost = ItemBuyCount * 10;
                         if (doughnut.IsUpgraded)
-                            cost *= 0.9f;
+                            cost = cost * 9 / 10;
 
                         // Stones are checked again at confirmation, since the dialog can answer
                         // after the balance changed.

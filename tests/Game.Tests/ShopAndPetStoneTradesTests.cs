@@ -166,6 +166,12 @@ namespace Game.Tests
             Assert.Equal(1000 - 266, state.Ext.PunyFood.ToInt());
             Assert.Equal(400 - 266, state.Ext.PetStones.ToInt());
             Assert.Contains("Box \"You don't have enough pet stones!\"", output);
+
+            // A one-off bought while the last row is chosen leaves that row chosen, one shorter list on.
+            TestSaves.Make(0, state => state.Ext.PetStones = 350000);
+            output = PlayerRun.Run("click Play\nclick Pets\nclick Trades\nclick INAFC\nclick Trade\nclick Strategy Book\nclick Yes\nscreen\n");
+            Assert.True(App.State.PremiumBoni.ChallengeImprovedNextAt);
+            Assert.Contains("SelectionGrid \"Strategy Book\" [selected]", output.Substring(output.LastIndexOf("> screen")));
         }
 
         [Fact]
