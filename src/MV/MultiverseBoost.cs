@@ -286,10 +286,20 @@ Multiplies the bonus from your Multiverses x (1 + level).";
             }
 
             // level up?
-            if (CurrentDuration > DurationInMS(1))
+            CDouble levelDuration = DurationInMS(1);
+            if (CurrentDuration > levelDuration)
             {
-                Level++;
-                CurrentDuration = 0;
+                double levels = System.Math.Floor(CurrentDuration.Double / levelDuration.Double);
+                if (NextAt != 0 && Level.Double + levels > NextAt)
+                {
+                    levels = NextAt - Level.Double;
+                }
+                Level += (CDouble)levels;
+                CurrentDuration -= levelDuration * (CDouble)levels;
+                if (CurrentDuration < 0)
+                {
+                    CurrentDuration = 0;
+                }
                 AddStatBoni();
             }
         }

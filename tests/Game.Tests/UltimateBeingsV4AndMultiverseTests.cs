@@ -211,6 +211,14 @@ namespace Game.Tests
             boost.UpdateDuration(1000, state);
             Assert.Equal(250000, boost.CurrentDuration.ToInt());
             Assert.Contains("The level speed is reduced to 0% of max speed", boost.MissingDivDesc);
+
+            // Paid in full, a second of 1e12 clones (30 ms a level) is worth 33 levels.
+            boost.AddCloneCount(1e12 - 1000);
+            boost.SetDivCost();
+            state.Generator.DivinitySecWithWorkerCrystal = boost.DivSecCost;
+            boost.CurrentDuration = 0;
+            boost.UpdateDuration(1000, state);
+            Assert.Equal(33, boost.Level.ToInt());
         }
 
         [Fact]
