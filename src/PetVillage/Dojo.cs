@@ -193,9 +193,9 @@ namespace Assets.Scripts.PetVillage
             if (Master1Id != PetType.None)
             {
                 Master1 = state.Ext.AllPets.FirstOrDefault(x => x.TypeEnum == Master1Id);
-                // Master1 is kept if it is available and above class level 50, or if it is a Monk.
-                if ((Master1.IsAvailable && Master1.Dungeon.Class.Level > 50)
-                    || Master1.TypeEnum == PetType.Monk)
+                // Master1 must be available, and must also be above class level 50 or be a Monk.
+                if (Master1.IsAvailable
+                    && (Master1.Dungeon.Class.Level > 50 || Master1.TypeEnum == PetType.Monk))
                 {
                     Master1.VillageSlot = PetVillageSlot.Dojo;
                     Master1.ActionDesc = "Dojo";
