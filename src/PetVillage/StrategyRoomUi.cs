@@ -493,7 +493,7 @@ namespace Assets.Scripts.PetVillage
                     if (index >= availablePets.Count) { break; }
                     // Once a pet is chosen earlier in this loop, IndexToSelect is -1 and drawing
                     // of the list stops.
-                    if (IndexToSelect == -1) { return; }
+                    if (IndexToSelect == -1) { GUI.EndScrollView(); return; }
 
                     Pet pet = availablePets[index];
 
