@@ -1431,13 +1431,10 @@ namespace Assets.Scripts.PetVillage
                     {
                         if (pet.IsSelected)
                         {
-                            // If a pet turns out to be unavailable the loop stops, but pets
-                            // handled before it already had their clones removed and their slot
-                            // set to Questing.
+                            // If a pet turns out to be unavailable the loop stops; pets are only
+                            // collected here and changed once all of them are available.
                             if (pet.IsAvailable)
                             {
-                                pet.RemoveCloneCount(pet.ShadowCloneCount);
-                                pet.VillageSlot = PetVillageSlot.Questing;
                                 selectedPets.Add(pet);
                             }
                             else
@@ -1450,6 +1447,11 @@ namespace Assets.Scripts.PetVillage
 
                     if (available)
                     {
+                        foreach (var questPet in selectedPets)
+                        {
+                            questPet.RemoveCloneCount(questPet.ShadowCloneCount);
+                            questPet.VillageSlot = PetVillageSlot.Questing;
+                        }
                         // The view is cleared and the method returns so the info column below is
                         // not drawn with a null SelectedQuest.
                         App.State.Village.Tavern.StartQuest(SelectedQuest, selectedPets);
