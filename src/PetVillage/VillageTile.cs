@@ -269,11 +269,13 @@ namespace Assets.Scripts.PetVillage
                 TotalDuration = 2 * 60 * 60 * 1000 * (1 + this.Level);
             }
             this.CurrentDuration += ms;
-            // When the upgrade completes, the level rises and TotalDuration is cleared, but
-            // CurrentDuration and IsUpgrading are left as they are.
+            // When the upgrade completes, the level rises, TotalDuration and CurrentDuration are
+            // cleared and the upgrade ends.
             if (this.CurrentDuration > this.TotalDuration)
             {
                 TotalDuration = 0;
+                this.CurrentDuration = 0;
+                this.IsUpgrading = false;
                 this.Level++;
             }
         }
