@@ -117,12 +117,13 @@ namespace Assets.Scripts.Dungeons
             labelStyle.fontStyle = FontStyle.Normal;
 
             // Switching to the inventory returns immediately. The rest of the frame is skipped,
-            // and the scroll view opened above is never closed this frame.
+            // after the scroll view opened above is closed.
             if (GUI.Button(new Rect(Width(marginLeft + 150), Height(MarginTop), Width(100), Height(30)),
                 new GUIContent("Inventory", "Shows your available equip and you can scrap equip you won't need anymore.")))
             {
                 CurrentView = CraftingView.Inventory;
                 InitShownEquip();
+                GUI.EndScrollView();
                 return;
             }
 

@@ -186,6 +186,7 @@ namespace Assets.Scripts.Dungeons
 						DetailsView = false;
 						CurrentView = CraftingView.Main;
 						Init(App.State);
+						GUI.EndScrollView();
 						return;
 					}
 				}

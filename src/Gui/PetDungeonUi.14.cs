@@ -235,6 +235,7 @@ namespace Assets.Scripts.Gui
 							(visitedPet.Dungeon.Accessory.HasCraftingBonus && CurrentView == ShownView.EquipRing))
 						{
 							ShowToast("You can't remove equipment with crafting or alchemy bonus if a pet is crafting.");
+							GUI.EndScrollView();
 							return;
 						}
 					}
@@ -244,6 +245,7 @@ namespace Assets.Scripts.Gui
 					if (!visitedPet.IsAvailable && visitedPet.Dungeon.HasExpBoostEquip(slot))
 					{
 						ShowToast("You can't remove equipment with an exp bonus while a pet is doing something.");
+						GUI.EndScrollView();
 						return;
 					}
 
