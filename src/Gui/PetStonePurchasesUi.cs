@@ -1140,7 +1140,7 @@ namespace Assets.Scripts.Gui
 
             // With fewer stones than one unit, max is 0 and the slider range is 1..0, so the clamp
             // after it sets the count to 0.
-            ItemBuyCount = (CDouble)GUI.HorizontalSlider(new Rect(Width(marginLeft + 110), Height(MarginTop), Width(200), Height(30)), ItemBuyCount.ToInt(), 1, max.ToInt());
+            ItemBuyCount = Math.Round(GUI.HorizontalSlider(new Rect(Width(marginLeft + 110), Height(MarginTop), Width(200), Height(30)), ItemBuyCount.ToInt(), 1, max.ToInt()));
             // Upper bound comes from this pass's stone balance.
             ItemBuyCount = ItemBuyCount.MinMax(0, max);
             if (App.CurrentPlatform == Platform.Android)
@@ -1258,7 +1258,7 @@ namespace Assets.Scripts.Gui
 
             MarginTop += 10;
 
-            ItemBuyCount = (CDouble)GUI.HorizontalSlider(new Rect(Width(marginLeft + 110), Height(MarginTop), Width(200), Height(30)), ItemBuyCount.ToInt(), 1, max.ToInt());
+            ItemBuyCount = Math.Round(GUI.HorizontalSlider(new Rect(Width(marginLeft + 110), Height(MarginTop), Width(200), Height(30)), ItemBuyCount.ToInt(), 1, max.ToInt()));
 
             if (App.CurrentPlatform == Platform.Android)
             {
@@ -1371,7 +1371,7 @@ namespace Assets.Scripts.Gui
             }
             // Items allow up to 10000 per purchase, independent of the stone balance;
             // affordability is only checked on confirmation.
-            ItemBuyCount = (CDouble)GUI.HorizontalSlider(new Rect(Width(marginLeft + 110), Height(MarginTop), Width(200), Height(30)), ItemBuyCount.ToInt(), 1, 10000);
+            ItemBuyCount = Math.Round(GUI.HorizontalSlider(new Rect(Width(marginLeft + 110), Height(MarginTop), Width(200), Height(30)), ItemBuyCount.ToInt(), 1, 10000));
             ItemBuyCount = ItemBuyCount.MinMax(0, 10000);
             if (App.CurrentPlatform == Platform.Android)
             {
