@@ -402,6 +402,10 @@ namespace Assets.Scripts.Gui
                         simDungeon.CurrentDuration = simDungeon.TotalDuration;
                         FinishDungeon(simDungeon, App.State, true);
                     }
+                    else
+                    {
+                        ShowSimulatedResult = false;
+                    }
                     // Reloading restores the save taken above, and the flag below plus Init
                     // rebuild the screen from the restored state.
                     App.LoadGameState();

@@ -276,7 +276,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SimShowsAResultAndLeavesTheStateAsItWas()
+        public void SimShowsAResultLeavesTheStateAsItWasAndIsRefusedForABusyTeam()
         {
             GameState saved = Save(level: 20);
             string before = string.Join(",", saved.Ext.AllPets.Select(x => x.Dungeon.Level.GuiText + "/" + x.Dungeon.Experience.GuiText));
@@ -288,6 +288,12 @@ namespace Game.Tests
             Assert.Equal(before, string.Join(",", App.State.Ext.AllPets.Select(x => x.Dungeon.Level.GuiText + "/" + x.Dungeon.Experience.GuiText)));
             Assert.Empty(App.State.Ext.StartedDungeons);
             Assert.Equal(20, App.State.Ext.GetItemCount(Items.Herb));
+
+            Save(level: 20);
+            string output = Play("click Dungeons", "click @220,185", "slide HorizontalSlider 6", "click Start", "click @220,230", "click Sim", "screen");
+
+            Assert.Contains("This pet team is already in Newbie Ground.", output);
+            Assert.False(Shown("Label", "This result is simulated just for testing."));
         }
 
         /// <summary>A started run of this dungeon for team 1, its time up.</summary>
