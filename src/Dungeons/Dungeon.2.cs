@@ -899,16 +899,16 @@ namespace Assets.Scripts.Dungeons
 
 						monsters.Add(boss);
 
-						// Despite the name, the loop keeps the pet with the lowest score Attack +
-						// Defense + Speed + MaxHP / 10, with ties keeping the earlier pet. It
-						// reads party.Pets[0], so an empty party throws.
-						Pet besttttPet = party.Pets[0];
+						// The loop keeps the pet with the lowest score Attack + Defense + Speed +
+						// MaxHP / 10, with ties keeping the earlier pet. It reads party.Pets[0], so
+						// an empty party throws.
+						Pet weakestPet = party.Pets[0];
 
 						foreach (Pet pet in party.Pets)
 						{
-							if (pet.Dungeon.Attack + pet.Dungeon.Defense + pet.Dungeon.Speed + pet.Dungeon.MaxHP / 10 < besttttPet.Dungeon.Attack + besttttPet.Dungeon.Defense + besttttPet.Dungeon.Speed + besttttPet.Dungeon.MaxHP / 10)
+							if (pet.Dungeon.Attack + pet.Dungeon.Defense + pet.Dungeon.Speed + pet.Dungeon.MaxHP / 10 < weakestPet.Dungeon.Attack + weakestPet.Dungeon.Defense + weakestPet.Dungeon.Speed + weakestPet.Dungeon.MaxHP / 10)
 							{
-								besttttPet = pet;
+								weakestPet = pet;
 							}
 						}
 
@@ -916,11 +916,11 @@ namespace Assets.Scripts.Dungeons
 						// pet's stats. With factor 2 and a chosen pet of Attack 100, each pet
 						// gains 100 Attack and 200 Defense. A BunnyGirl as the chosen pet doubles
 						// the factor to 4.
-						double powerUpByYourBest = 2;
+						double powerUpByWeakest = 2;
 
-						if (besttttPet.TypeEnum == PetType.BunnyGirl)
+						if (weakestPet.TypeEnum == PetType.BunnyGirl)
 						{
-							powerUpByYourBest = 4;
+							powerUpByWeakest = 4;
 						}
 
 						// The chosen pet's own values grow inside this loop. Because it is updated
@@ -928,19 +928,19 @@ namespace Assets.Scripts.Dungeons
 						// so the result depends on party order.
 						foreach (Pet pet in party.Pets)
 						{
-							pet.Dungeon.Attack += besttttPet.Dungeon.Attack * (powerUpByYourBest - 1);
-							pet.Dungeon.Defense += besttttPet.Dungeon.Defense * powerUpByYourBest;
-							pet.Dungeon.Speed += besttttPet.Dungeon.Speed * powerUpByYourBest;
-							pet.Dungeon.MaxHP += besttttPet.Dungeon.MaxHP * powerUpByYourBest;
+							pet.Dungeon.Attack += weakestPet.Dungeon.Attack * (powerUpByWeakest - 1);
+							pet.Dungeon.Defense += weakestPet.Dungeon.Defense * powerUpByWeakest;
+							pet.Dungeon.Speed += weakestPet.Dungeon.Speed * powerUpByWeakest;
+							pet.Dungeon.MaxHP += weakestPet.Dungeon.MaxHP * powerUpByWeakest;
 							// CurrentHP is set to the new MaxHP times the factor, not to MaxHP, so
 							// pets start above their maximum.
-							pet.Dungeon.CurrentHP = pet.Dungeon.MaxHP * powerUpByYourBest;
-							pet.Dungeon.Water += besttttPet.Dungeon.Water * powerUpByYourBest;
-							pet.Dungeon.Fire += besttttPet.Dungeon.Fire * powerUpByYourBest;
-							pet.Dungeon.Earth += besttttPet.Dungeon.Earth * powerUpByYourBest;
-							pet.Dungeon.Wind += besttttPet.Dungeon.Wind * powerUpByYourBest;
-							pet.Dungeon.Dark += besttttPet.Dungeon.Dark * powerUpByYourBest;
-							pet.Dungeon.Light += besttttPet.Dungeon.Light * powerUpByYourBest;
+							pet.Dungeon.CurrentHP = pet.Dungeon.MaxHP * powerUpByWeakest;
+							pet.Dungeon.Water += weakestPet.Dungeon.Water * powerUpByWeakest;
+							pet.Dungeon.Fire += weakestPet.Dungeon.Fire * powerUpByWeakest;
+							pet.Dungeon.Earth += weakestPet.Dungeon.Earth * powerUpByWeakest;
+							pet.Dungeon.Wind += weakestPet.Dungeon.Wind * powerUpByWeakest;
+							pet.Dungeon.Dark += weakestPet.Dungeon.Dark * powerUpByWeakest;
+							pet.Dungeon.Light += weakestPet.Dungeon.Light * powerUpByWeakest;
 						}
 					}
 					else if (runestoneCount == 14 && upgradeGram >= 44)
@@ -974,36 +974,36 @@ namespace Assets.Scripts.Dungeons
 						monsters.Add(boss);
 
 						// Same lowest-score selection and party buff as the Demon King branch.
-						Pet besttttPet = party.Pets[0];
+						Pet weakestPet = party.Pets[0];
 
 						foreach (Pet pet in party.Pets)
 						{
-							if (pet.Dungeon.Attack + pet.Dungeon.Defense + pet.Dungeon.Speed + pet.Dungeon.MaxHP / 10 < besttttPet.Dungeon.Attack + besttttPet.Dungeon.Defense + besttttPet.Dungeon.Speed + besttttPet.Dungeon.MaxHP / 10)
+							if (pet.Dungeon.Attack + pet.Dungeon.Defense + pet.Dungeon.Speed + pet.Dungeon.MaxHP / 10 < weakestPet.Dungeon.Attack + weakestPet.Dungeon.Defense + weakestPet.Dungeon.Speed + weakestPet.Dungeon.MaxHP / 10)
 							{
-								besttttPet = pet;
+								weakestPet = pet;
 							}
 						}
 
-						double powerUpByYourBest = 2;
+						double powerUpByWeakest = 2;
 
-						if (besttttPet.TypeEnum == PetType.BunnyGirl)
+						if (weakestPet.TypeEnum == PetType.BunnyGirl)
 						{
-							powerUpByYourBest = 4;
+							powerUpByWeakest = 4;
 						}
 
 						foreach (Pet pet in party.Pets)
 						{
-							pet.Dungeon.Attack += besttttPet.Dungeon.Attack * (powerUpByYourBest - 1);
-							pet.Dungeon.Defense += besttttPet.Dungeon.Defense * powerUpByYourBest;
-							pet.Dungeon.Speed += besttttPet.Dungeon.Speed * powerUpByYourBest;
-							pet.Dungeon.MaxHP += besttttPet.Dungeon.MaxHP * powerUpByYourBest;
-							pet.Dungeon.CurrentHP = pet.Dungeon.MaxHP * powerUpByYourBest;
-							pet.Dungeon.Water += besttttPet.Dungeon.Water * powerUpByYourBest;
-							pet.Dungeon.Fire += besttttPet.Dungeon.Fire * powerUpByYourBest;
-							pet.Dungeon.Earth += besttttPet.Dungeon.Earth * powerUpByYourBest;
-							pet.Dungeon.Wind += besttttPet.Dungeon.Wind * powerUpByYourBest;
-							pet.Dungeon.Dark += besttttPet.Dungeon.Dark * powerUpByYourBest;
-							pet.Dungeon.Light += besttttPet.Dungeon.Light * powerUpByYourBest;
+							pet.Dungeon.Attack += weakestPet.Dungeon.Attack * (powerUpByWeakest - 1);
+							pet.Dungeon.Defense += weakestPet.Dungeon.Defense * powerUpByWeakest;
+							pet.Dungeon.Speed += weakestPet.Dungeon.Speed * powerUpByWeakest;
+							pet.Dungeon.MaxHP += weakestPet.Dungeon.MaxHP * powerUpByWeakest;
+							pet.Dungeon.CurrentHP = pet.Dungeon.MaxHP * powerUpByWeakest;
+							pet.Dungeon.Water += weakestPet.Dungeon.Water * powerUpByWeakest;
+							pet.Dungeon.Fire += weakestPet.Dungeon.Fire * powerUpByWeakest;
+							pet.Dungeon.Earth += weakestPet.Dungeon.Earth * powerUpByWeakest;
+							pet.Dungeon.Wind += weakestPet.Dungeon.Wind * powerUpByWeakest;
+							pet.Dungeon.Dark += weakestPet.Dungeon.Dark * powerUpByWeakest;
+							pet.Dungeon.Light += weakestPet.Dungeon.Light * powerUpByWeakest;
 						}
 					}
 					else

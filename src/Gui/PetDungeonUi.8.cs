@@ -291,13 +291,13 @@ namespace Assets.Scripts.Gui
                 // The time per floor is 3,600,000 ms, one hour, less 1000 ms for each point of
                 // HighestGodDayNoRebirthChallenge. For example, 600 gives 3,000,000 ms, which is
                 // 50 minutes.
-                var x3600000 = new CDouble(3600000);
+                var msPerFloor = new CDouble(3600000);
                 if (state.Statistic.HighestGodDayNoRebirthChallenge > (CDouble)0)
                 {
-                    x3600000 -= state.Statistic.HighestGodDayNoRebirthChallenge * 1000;
+                    msPerFloor -= state.Statistic.HighestGodDayNoRebirthChallenge * 1000;
                 }
                 // For towers this replaces the room-based duration set just above.
-                dungeon.TotalDuration = team.FavDungeonRooms * x3600000;
+                dungeon.TotalDuration = team.FavDungeonRooms * msPerFloor;
                 dungeon.Floor = team.InfStartingFloor;
             }
             dungeon.PartyIndex = team.PartyId - 1;
@@ -415,14 +415,14 @@ namespace Assets.Scripts.Gui
             CurrentDungeon.TotalDuration = CurrentDungeon.DurationRooms * Dungeon.TimeForOneRoom(state);
             if (CurrentDungeon.IsInfinityTower())
             {
-                var x3600000 = 3600000;
+                var msPerFloor = 3600000;
                 if (state.Statistic.HighestGodDayNoRebirthChallenge > (CDouble)0)
                 {
                     // This uses the same per-floor reduction as StartDungeon, but converted to int
                     // before it is subtracted.
-                    x3600000 -= (state.Statistic.HighestGodDayNoRebirthChallenge * 1000).ToInt();
+                    msPerFloor -= (state.Statistic.HighestGodDayNoRebirthChallenge * 1000).ToInt();
                 }
-                CurrentDungeon.TotalDuration = CurrentDungeon.DurationFloors * x3600000;
+                CurrentDungeon.TotalDuration = CurrentDungeon.DurationFloors * msPerFloor;
             }
             // CurrentPartyId is already zero based here, unlike PartyId in StartDungeon.
             CurrentDungeon.PartyIndex = CurrentPartyId;
