@@ -131,8 +131,8 @@ namespace Assets.Scripts.PetVillage
             // neutral values set above and SelectedPets stays empty.
             if (orderdPets.Count > 3)
             {
-                // Pets are sorted by total growth, highest first, so this is the fourth-highest
-                // pet; with exactly four unlocked pets it is the lowest one.
+                // Pets are sorted by total growth, highest first, so this is the fourth-lowest
+                // pet; with exactly four unlocked pets it is the highest one.
                 LowestGrowthPet = orderdPets[orderdPets.Count - 4];
                 if (LowestGrowthPet.GetTotalGrowth(state) > 0)
                 {
