@@ -150,7 +150,7 @@ namespace Assets.Scripts.Data
         Herakles = 901,
         Fool = 902,
         /// <summary>
-        /// Evolved with the canon items of GameState.Equip (PetDungeonUi.14.cs); no part of this
+        /// Evolved with the canon items of GameState.Equip (PetDungeonUi.EquipAndEvo.cs); no part of this
         /// project unlocks them.
         /// </summary>
         Chili = 903,

@@ -153,7 +153,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    // Named by an unused alias in the game (PetDungeonUi.8.cs); the engine's slider widget is not used.
+    // Named by an unused alias in the game (PetDungeonUi.StartDungeon.cs); the engine's slider widget is not used.
     public class Slider
     {
     }
