@@ -294,8 +294,8 @@ Multiplies the bonus from your Multiverses x (1 + level).";
                 {
                     levels = NextAt - Level.Double;
                 }
-                Level += (CDouble)levels;
-                CurrentDuration -= levelDuration * (CDouble)levels;
+                Level += levels;
+                CurrentDuration -= levelDuration * levels;
                 if (CurrentDuration < 0)
                 {
                     CurrentDuration = 0;
