@@ -7,7 +7,8 @@ namespace Assets.Scripts.Data
     {
         /// <summary>
         /// Fills every display field of this challenge from the current game state and can be
-        /// called again to refresh them. Apart from StatisticMultiTotal, fields are not cleared first. A case that does not assign
+        /// called again to refresh them. Apart from StatisticMultiTotal, fields are not cleared
+        /// first. A case that does not assign
         /// a property, such as RebirthType, GodPowerReward, Description or UnlockInfo, keeps
         /// whatever value that property already held. The order after the switch matters: the UCC
         /// 50+ multiplier overrides replace per-case values, the challenge point total depends on

@@ -214,8 +214,9 @@ namespace Assets.Scripts.Dungeons
                     //item needed was found in the party
                     if (firstItem != null)
                     {
-                        // The food base duration is scaled here. For example, PunyFood with
-                        // eventMulti 1.5 and timeMulti 2 gives 2 * 3 = 6.
+                        // Food starts from its own base here; any other item from the base that
+                        // is already scaled, so that one is scaled a second time. For example,
+                        // PunyFood with eventMulti 1.5 and timeMulti 2 gives 2 * 3 = 6.
                         eventDuration *= (CDouble)(eventMulti * timeMulti);
                         success3 = true;
                         // Subtracts the full amount needed: 30 for food, 1 otherwise. An entry at
