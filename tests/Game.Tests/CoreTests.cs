@@ -76,6 +76,8 @@ namespace Game.Tests
         {
             string answer = null;
             int number = -1;
+            // A page left open by another test would put its own text fields first.
+            MainUi.CurrentPage = MainUi.Pages.None;
             PlayerRun.Run("click Play\n", player =>
             {
                 GuiBase.ShowDialog("Question", "Sure?", () => answer = "yes", () => answer = "no");
