@@ -124,6 +124,9 @@ namespace Game.Tests
                 before = ValueOf("Attack");
                 player.Execute("click Inventory");
                 player.Execute("screen");
+                RecordedControl hood = Host.Controls.First(c => c.Tooltip == "AdvEquip|2");
+                player.Execute("click " + Host.Controls.First(c => c.Text == "Equip" && c.Rect.y == hood.Rect.y - 10).Index);
+                player.Execute("screen");
                 Click(player, "Button", "Gui/mv/equip/mainhand_background");
                 player.Execute("click Equip");
                 player.Execute("hover " + Host.Controls.First(c => c.Tooltip == "AdvEquip|1").Index);
@@ -138,6 +141,7 @@ namespace Game.Tests
 
             Assert.Contains("Label \"All (3)\"", output);
             Assert.Contains("Label \"MainHand (2)\"", output);
+            Assert.Contains("Button \"\" <Gui/mv/equip/headgear/clothhood>", output);
             Assert.Contains("Label \"Selected\"", output);
             Assert.Contains("Label \"Equipped\"", output);
             Assert.Equal("52.8", before);
