@@ -200,9 +200,11 @@ namespace Game.Tests
         {
             Save(level: 50);
 
-            string output = Play("click Dungeons", "click @220,185", "slide HorizontalSlider 6", "click Start", "click @220,230", "click Start", "screen",
+            string output = Play("click Dungeons", "click @220,320", "screen", "click Back",
+                "click @220,185", "slide HorizontalSlider 6", "click Start", "click @220,230", "click Start", "screen",
                 "click Back", "wait 30", "click Finish", "screen");
 
+            Assert.Contains("Skills: OneTarget\\nDebuff on hit: Burn", output);
             Assert.Contains("Box \"This pet team is already in Newbie Ground. It can't go into more than one dungeon at the same time.\"", output);
             Assert.True(Shown("Label", "Newbie Ground (0/0/0/0), 6 rooms"));
             Assert.True(Shown("SelectionGrid", "Room 5") && Shown("SelectionGrid", "Boss"));
